@@ -5,7 +5,7 @@ using GameAnalyticsSDK;
 
 public class Purchaser : MonoBehaviour, IStoreListener
 {
-    public PurchaseUnlimitedHeart _purchaseUnlimitedHeart;
+    public ChapterScrolling _purchaseUnlimitedHeart;
     bool isRestore = true;
     static IStoreController m_StoreController;          // The Unity Purchasing system.
     static IExtensionProvider m_StoreExtensionProvider; // The store-specific Purchasing subsystems.

@@ -1,0 +1,42 @@
+// The host's stand-ins for what animation clips do in the scenes: events at a clip's start and end, and
+// a platform's back-and-forth motion. Nothing else in the game moves these.
+using UnityEngine;
+using UnityEngine.Events;
+
+// Calls onStart when the clip starts playing and onEnd once its length has passed on the Animator
+// (while the Animator is enabled), as the clip's animation events would.
+public class ClipEvents : MonoBehaviour
+{
+    public Animator animator;
+    public UnityEvent onStart = new UnityEvent(), onEnd = new UnityEvent();
+    float _time;
+    bool _started, _ended;
+
+    void Update()
+    {
+        if (_ended || !animator.enabled) return;
+        if (!_started) onStart.Invoke();
+        _started = true;
+        _time += Time.deltaTime * animator.speed;
+        if (_time < animator.GetCurrentAnimatorClipInfo(0)[0].clip.length) return;
+        _ended = true;
+        onEnd.Invoke();
+    }
+}
+
+// Moves the platform by offset and back, once each period, as its animation clip would.
+public class PlatformClip : MonoBehaviour
+{
+    public Vector3 offset;
+    public float period = 4;
+    Vector3 _start;
+    float _time;
+
+    void Start() => _start = transform.localPosition;
+
+    void Update()
+    {
+        _time += Time.deltaTime;
+        transform.localPosition = _start + offset * (0.5f - 0.5f * Mathf.Cos(_time * 2 * Mathf.PI / period));
+    }
+}

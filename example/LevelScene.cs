@@ -1,0 +1,171 @@
+// The host's builder for every level scene the chapters name: one layout, with a key and locked exit on
+// some levels, a tutorial on chapter 1's first six, and a cutscene start on the first level of chapters 2-4.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using FMODUnity;
+
+public static partial class Scenes
+{
+    static Vector2[] Box(float w, float h, float x = 0, float y = 0) =>
+        new[] { new Vector2(x - w / 2, y - h / 2), new Vector2(x + w / 2, y - h / 2), new Vector2(x + w / 2, y + h / 2), new Vector2(x - w / 2, y + h / 2) };
+
+    // A polygon platform (layer 8 Platform, 9 edge, 10 Cloud) meshed by ColliderToMesh.
+    static GameObject Platform(string name, UnityEngine.Object parent, int layer, Vector3 pos, params Vector2[] points)
+    {
+        var go = Go(name, parent, pos);
+        go.layer = layer;
+        C<ColliderToMesh>(go);
+        go.GetComponent<PolygonCollider2D>().SetPath(0, points);
+        return go;
+    }
+
+    static BoxCollider2D Trigger(string name, Vector3 pos, float w, float h, UnityEngine.Object parent = null)
+    {
+        var box = C<BoxCollider2D>(Go(name, parent, pos));
+        box.isTrigger = true;
+        box.size = new Vector2(w, h);
+        return box;
+    }
+
+    static void Level(int chapter, int level)
+    {
+        bool tutorial = chapter == 1 && level <= 6, cutscene = chapter > 1 && level == 1, locked = level % 4 == 3;
+
+        // the level root and its platforms: the run goes right along the floor to the exit at x 40
+        var root = Go("Level");
+        var appear = Anim(root, 1.5f, false);
+        Platform("Floor", root.transform, 8, V(21, -1), Box(58, 2));
+        Platform("Wall", root.transform, 8, V(46.5f, 3), Box(1, 6));
+        Platform("Slope", root.transform, 8, V(52, 6), Vector2.zero, new Vector2(8, 0), new Vector2(8, 3));
+        Platform("Cloud", root.transform, 10, V(10, 7), Box(4, 0.4f));
+        Platform("Edge", root.transform, 9, V(30, 7), Box(2, 1));
+        C<PlatformClip>(Platform("Moving Platform", root.transform, 8, V(-20, 5), Box(3, 0.5f)), "offset", V(6, 0));
+        C<PlatformRotation>(Platform("Rotating Platform", root.transform, 8, V(60, 14), Box(4, 0.4f)));
+
+        // the player, its parts hidden until the start
+        var player = Go("Player", null, V(0, 1));
+        (player.tag, player.layer) = ("Player", 11);
+        C<BoxCollider2D>(player).size = new Vector2(1, 2);
+        var controller = C<CharacterController2D_01>(player);
+        var movement = C<PlayerMovementController_01>(player);
+        var input = C<InputManager>(player);
+        var handler = C<InputHandler>(player);
+        foreach (var b in new Behaviour[] { controller, movement, input, handler }) b.enabled = false;
+        C<TrailRenderer>(player);
+        C<CharacterSFXEmitter>(player);
+        foreach (var sound in new[] { "Jump", "Steps", "DoubleJump", "Dash", "Landing", "SwipeDown", "Slide" })
+            Set(player.AddComponent<StudioEventEmitter>(), "Event", "event:/Character/" + sound);
+        var sprite = C<SpriteRenderer>(Go("Sprite", player.transform));
+        var animator = Anim(sprite, 1, false);
+        var particles = C<ParticleSystem>(Go("Particles", player.transform));
+        C<ParticleSystem>(Go("Reappear", particles));
+        C<ParticleSystem>(Go("Reappear Sparks", particles));
+        C<PlayerVFX>(player, "pauseTime", 0.3f, "speed", 10f, "easeCurve", Ease, "particles", particles,
+            "sprite", sprite, "controller", controller, "inputHandler", handler, "inputManager", input, "movementController", movement,
+            "trail", C<PlayerTrail>(player));
+
+        // the camera, following once the level starts
+        var bounds = Trigger("Camera Bounds", V(21, 8), 120, 36);
+        bounds.gameObject.layer = 2;
+        var camera = MainCamera(V(0, 2, -10));
+        var follow = C<CameraController>(camera, "_player_01", player, "_platforms", root, "_startSmoothing", Vector2.one,
+            "_startMargin", Vector2.one / 2, "_speedOfChange", 2f, "_afStartCameraSize", 6f, "_afStartDistanceFromTarget", new Vector2(4, 1),
+            "_afStartSmoothing", Vector2.one, "_afStartMargin", Vector2.one / 2, "Bounds", bounds);
+        follow.enabled = false;
+        C<CameraSizeChangeFor4To3Res>(camera);
+
+        // the start: a tap on "Tap To Start", or a cutscene
+        var startHint = Go("Start Hint");
+        if (cutscene)
+            C<CutsceneCamera>(Go("Cutscene"), "LevelAnimation", appear, "CutsceneController", Anim(Go("Cutscene Animation")),
+                "CameraController", follow, "_tutorialWrapperAtStart", startHint);
+        else
+        {
+            var tap = Btn("Tap To Start", null);
+            tap.onClick.AddListener(C<StartToPlay>(tap, "LevelAnimation", appear, "CameraController", follow, "_tutorialWrapperAtStart", startHint).PlayCharacterAndCloud);
+        }
+
+        // collectibles on the way, a key on some levels that opens the exit, and the death volume
+        for (int i = 0; i < 3; i++)
+        {
+            var leaf = Trigger("Leaf " + (i + 1), V(6 + 8 * i, 1), 1, 1);
+            var glow = C<ParticleSystem>(Go("Glow", leaf));
+            C<SpriteRenderer>(leaf);
+            C<ParticleController>(leaf, "_particles", new[] { glow });
+            C<Collectible>(leaf, "_particle", glow, "_boxCollider", leaf, "CollectibleSound", "event:/Collectible");
+        }
+        var exit = Trigger("Exit", V(40, 1.5f), 1, 3);
+        exit.tag = "Exit";
+        var door = C<LevelEnd>(exit, "_locked", locked);
+        C<ExitAndLoadNext>(exit);
+        if (locked)
+        {
+            var stands = Go("Key Stands");
+            var key = Trigger("Key", V(18, 1.5f), 1, 1, stands);
+            key.tag = "Key";
+            C<SpriteRenderer>(key);
+            var light = C<SpriteRenderer>(Go("Key Light", key));
+            Anim(light);
+            C<Key>(key, "_boxCollider", key, "_trail", C<TrailRenderer>(key), "_particle", C<ParticleSystem>(Go("Key Particles", key)),
+                "_light", light, "CollectibleSound", "event:/Key", "_door", door, "_travelDuration", 0.5f, "_easeCurve", Ease,
+                "_stands", new[] { Go("Stand 1", stands, V(18, 1.5f)).transform, Go("Stand 2", stands, V(38, 3)).transform });
+        }
+        C<DeathTrigger>(Trigger("Death Zone", V(21, 8), 120, 36));
+
+        // one of each level piece: harmless ones on the way, the others above it
+        C<CheckPoint>(Trigger("Check Point", V(16, 1), 1, 2));
+        C<CameraZoomTrigger>(Trigger("Camera Zoom", V(4, 1), 1, 4), "cameraSize", 6.5f, "newDistanceFromPlayer", new Vector2(4, 1),
+            "newSmoothing", Vector2.one, "newMargin", Vector2.one / 2, "speedOfZoom", 2f);
+        C<TriggerForChangeBoundry>(Trigger("Camera Boundary Change", V(30, 1), 1, 4), "NewBoundary", Trigger("Camera Bounds 2", V(21, 8), 120, 36));
+        var birds = Trigger("Birds", V(24, 2), 1, 2);
+        C<BirdJuice>(birds, "bird", Anim(Go("Bird", birds)));
+        var timing = Go("Timing Switches");
+        for (int i = 0; i < 2; i++)
+        {
+            var sw = Trigger("Timing Switch " + (i + 1), V(26 + 2 * i, 1), 1, 1, timing);
+            C<SpriteRenderer>(sw);
+            C<TriggerForTiming>(sw, "FixedActiveTime", 3f);
+        }
+        C<Booster>(Trigger("Booster", V(0, 20), 1, 1), "_forceOfBooster", 20f);
+        C<JumpPlatform>(Trigger("Jump Pad", V(4, 20), 2, 0.5f));
+        C<ChangeGravityField>(Trigger("Gravity Field", V(8, 20), 2, 4));
+        C<GrabbablePlatform>(Trigger("Grab Platform", V(12, 20), 2, 0.5f));
+        var animated = Platform("Animated Platform", root.transform, 8, V(16, 20), Box(3, 0.5f));
+        C<PositionCorrection>(animated);
+        C<TriggerForAnimation>(Trigger("Animation Trigger", V(0, 1), 1, 1, animated), "AnimationMustRunOnEnter", new AnimationClip(),
+            "AnimatorOfPlatformParent", Anim(animated, 2, false), "AnimatorControllerParameter", "Move", "DestroyAtPassed", true);
+
+        // a platform group built at start from a PlatformData, one platform and one cloud
+        var prefabs = Go("Prefabs");
+        var data = ScriptableObject.CreateInstance<PlatformData>();
+        data.polygon2DPOintsGroups = new List<pointsGroup> { new pointsGroup { pointsGroupList = Box(4, 1).ToList() }, new pointsGroup { pointsGroupList = Box(3, 0.4f, 0, 3).ToList() } };
+        (data.isCloud, data.ChildsNames, data.Childspositions) = (new[] { false, true }, new string[0], new Vector3[0]);
+        C<loadLeveOnscene>(Go("Platform Loader"), "platformsParent", root.transform, "selectedPlatforms", new[] { data },
+            "selectedPlatformsPosition", new[] { new Vector2(70, 10) },
+            "PlatformPrefab", PlatformPrefab(prefabs, "Platform", 8), "CloudPrefab", PlatformPrefab(prefabs, "Cloud", 10));
+        prefabs.SetActive(false);
+
+        if (!tutorial) return;
+        var ui = C<Canvas>(Ui("Tutorial UI", null));
+        var hint = C<SpriteRenderer>(Go("Hint", ui));
+        Anim(hint);
+        hint.gameObject.SetActive(false);
+        var hintText = Txt("Hint Text", ui, level == 1 ? "Tap" : "Swipe up").gameObject;
+        hintText.SetActive(false);
+        var tutorialObject = Go("Tutorial");
+        tutorialObject.tag = "Tutorial";
+        C<TutorialController>(tutorialObject, "ui", C<TutorialUI>(ui, "_overlay", Group("Tutorial Overlay", ui), "_tutorialHint", new[] { hint }, "_tutorialHintText", new[] { hintText }),
+            "_player", handler, "_inputManager", input, "_playerAnimator", animator, "freezeAreas", new Collider2D[] { Trigger("Freeze Area", V(9, 1), 2, 4) },
+            "tutorialMove", new[] { level == 1 ? TutorialController.MoveType.JumpAtStartOfLevel : TutorialController.MoveType.Jump },
+            "triggerDirection", new[] { TutorialController.TriggerDirection.Right });
+    }
+
+    static GameObject PlatformPrefab(GameObject parent, string name, int layer)
+    {
+        var go = Go(name, parent.transform);
+        go.layer = layer;
+        C<MeshRenderer>(C<MeshFilter>(C<PolygonCollider2D>(go)));
+        return go;
+    }
+}

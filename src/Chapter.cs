@@ -1,0 +1,14 @@
+using System;
+
+/// <summary>
+/// One chapter in LevelManager's list. starsRequired is the number of objectives that must be done
+/// to open the chapter after this one.
+/// </summary>
+[Serializable]
+public class Chapter
+{
+    public Level[] levels = new Level[0];
+    public int starsRequired;
+
+    public int length { get { return levels.Length; } }
+}

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// One level of a chapter: the scene to load and its three objectives.
+/// </summary>
+[Serializable]
+public class Level
+{
+    public string sceneName;
+    public Objective[] objectives = new Objective[3];
+}

@@ -1,0 +1,79 @@
+// Stand-in for the Unity engine (UnityEngine.SceneManagement): Scene and SceneManager over the builders the host registers. Not the real engine.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public partial struct Scene
+    {
+        public string name { get; internal set; }
+        public int buildIndex { get; internal set; }
+    }
+
+    public static partial class SceneManager
+    {
+        static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();   // build index = registration order
+        static Scene active = new Scene { name = "", buildIndex = -1 };
+        static int pendingIndex = -1;
+        static AsyncOperation pendingOp;
+        static bool inFrame;
+
+        public static Scene GetActiveScene() => active;
+
+        // Loads at once outside a frame; from a script during a frame, at the start of the next frame.
+        public static void LoadScene(string sceneName)
+        {
+            if (Valid(Index(sceneName), sceneName)) LoadScene(Index(sceneName));
+        }
+        public static void LoadScene(int sceneBuildIndex)
+        {
+            if (!Valid(sceneBuildIndex, "#" + sceneBuildIndex)) return;
+            if (inFrame) { pendingIndex = sceneBuildIndex; pendingOp = null; }
+            else Load(sceneBuildIndex);
+        }
+
+        // The load happens at the start of the next frame; then isDone is true.
+        public static AsyncOperation LoadSceneAsync(string sceneName)
+        {
+            int index = Index(sceneName);
+            if (!Valid(index, sceneName)) return null;
+            pendingIndex = index;
+            return pendingOp = new AsyncOperation();
+        }
+
+        static int Index(string name) => scenes.FindIndex(s => s.name == name);
+
+        static bool Valid(int index, string label)
+        {
+            if (index >= 0 && index < scenes.Count) return true;
+            Debug.LogError($"Scene '{label}' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+            return false;
+        }
+
+        static void Load(int index)
+        {
+            Engine.DestroyScene();
+            active = new Scene { name = scenes[index].name, buildIndex = index };
+            Engine.Build(scenes[index].build);
+        }
+
+        internal static void Register(string name, Action build) => scenes.Add((name, build));
+
+        internal static void LoadPending(bool frameStarts)
+        {
+            inFrame = frameStarts;
+            if (!frameStarts || pendingIndex < 0) return;
+            var (index, op) = (pendingIndex, pendingOp);
+            (pendingIndex, pendingOp) = (-1, null);
+            Load(index);
+            if (op != null) op.isDone = true;
+        }
+
+        internal static void Clear()
+        {
+            scenes.Clear();
+            active = new Scene { name = "", buildIndex = -1 };
+            (pendingIndex, pendingOp, inFrame) = (-1, null, false);
+        }
+    }
+}
