@@ -35,13 +35,13 @@ public static partial class Scenes
         // the level root and its platforms: the run goes right along the floor to the exit at x 40
         var root = Go("Level");
         var appear = Anim(root, 1.5f, false);
-        Platform("Floor", root.transform, 8, V(21, -1), Box(58, 2));
-        Platform("Wall", root.transform, 8, V(46.5f, 3), Box(1, 6));
-        Platform("Slope", root.transform, 8, V(52, 6), Vector2.zero, new Vector2(8, 0), new Vector2(8, 3));
-        Platform("Cloud", root.transform, 10, V(10, 7), Box(4, 0.4f));
-        Platform("Edge", root.transform, 9, V(30, 7), Box(2, 1));
-        C<PlatformClip>(Platform("Moving Platform", root.transform, 8, V(-20, 5), Box(3, 0.5f)), "offset", V(6, 0));
-        C<PlatformRotation>(Platform("Rotating Platform", root.transform, 8, V(60, 14), Box(4, 0.4f)));
+        Platform("Floor", root, 8, V(21, -1), Box(58, 2));
+        Platform("Wall", root, 8, V(46.5f, 3), Box(1, 6));
+        Platform("Slope", root, 8, V(52, 6), Vector2.zero, new Vector2(8, 0), new Vector2(8, 3));
+        Platform("Cloud", root, 10, V(10, 7), Box(4, 0.4f));
+        Platform("Edge", root, 9, V(30, 7), Box(2, 1));
+        C<PlatformClip>(Platform("Moving Platform", root, 8, V(-20, 5), Box(3, 0.5f)), "offset", V(6, 0));
+        C<PlatformRotation>(Platform("Rotating Platform", root, 8, V(60, 14), Box(4, 0.4f)));
 
         // the player, its parts hidden until the start
         var player = Go("Player", null, V(0, 1));
@@ -56,9 +56,9 @@ public static partial class Scenes
         C<CharacterSFXEmitter>(player);
         foreach (var sound in new[] { "Jump", "Steps", "DoubleJump", "Dash", "Landing", "SwipeDown", "Slide" })
             Set(player.AddComponent<StudioEventEmitter>(), "Event", "event:/Character/" + sound);
-        var sprite = C<SpriteRenderer>(Go("Sprite", player.transform));
+        var sprite = C<SpriteRenderer>(Go("Sprite", player));
         var animator = Anim(sprite, 1, false);
-        var particles = C<ParticleSystem>(Go("Particles", player.transform));
+        var particles = C<ParticleSystem>(Go("Particles", player));
         C<ParticleSystem>(Go("Reappear", particles));
         C<ParticleSystem>(Go("Reappear Sparks", particles));
         C<PlayerVFX>(player, "pauseTime", 0.3f, "speed", 10f, "easeCurve", Ease, "particles", particles,
@@ -131,17 +131,19 @@ public static partial class Scenes
         C<JumpPlatform>(Trigger("Jump Pad", V(4, 20), 2, 0.5f));
         C<ChangeGravityField>(Trigger("Gravity Field", V(8, 20), 2, 4));
         C<GrabbablePlatform>(Trigger("Grab Platform", V(12, 20), 2, 0.5f));
-        var animated = Platform("Animated Platform", root.transform, 8, V(16, 20), Box(3, 0.5f));
+        var animated = Platform("Animated Platform", root, 8, V(16, 20), Box(3, 0.5f));
         C<PositionCorrection>(animated);
-        C<TriggerForAnimation>(Trigger("Animation Trigger", V(0, 1), 1, 1, animated), "AnimationMustRunOnEnter", new AnimationClip(),
-            "AnimatorOfPlatformParent", Anim(animated, 2, false), "AnimatorControllerParameter", "Move", "DestroyAtPassed", true);
+        var paddling = Anim(animated, 2, false);
+        paddling.behaviours.Add(ScriptableObject.CreateInstance<PaddlingStateScript>());
+        C<TriggerForAnimation>(Trigger("Animation Trigger", V(0, 1), 1, 1, animated), "AnimationMustRunOnEnter", paddling.clips[0],
+            "AnimatorOfPlatformParent", paddling, "AnimatorControllerParameter", "Move", "DestroyAtPassed", true);
 
         // a platform group built at start from a PlatformData, one platform and one cloud
         var prefabs = Go("Prefabs");
         var data = ScriptableObject.CreateInstance<PlatformData>();
         data.polygon2DPOintsGroups = new List<pointsGroup> { new pointsGroup { pointsGroupList = Box(4, 1).ToList() }, new pointsGroup { pointsGroupList = Box(3, 0.4f, 0, 3).ToList() } };
         (data.isCloud, data.ChildsNames, data.Childspositions) = (new[] { false, true }, new string[0], new Vector3[0]);
-        C<loadLeveOnscene>(Go("Platform Loader"), "platformsParent", root.transform, "selectedPlatforms", new[] { data },
+        C<loadLeveOnscene>(Go("Platform Loader"), "platformsParent", root, "selectedPlatforms", new[] { data },
             "selectedPlatformsPosition", new[] { new Vector2(70, 10) },
             "PlatformPrefab", PlatformPrefab(prefabs, "Platform", 8), "CloudPrefab", PlatformPrefab(prefabs, "Cloud", 10));
         prefabs.SetActive(false);

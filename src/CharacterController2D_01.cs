@@ -34,7 +34,7 @@ public class CharacterController2D_01 : MonoBehaviour
     private PlayerMovementController_01 _movement;
     private float _startDirection;
     private float _dashTimeLeft;
-    private bool _inverseRayOrigins;
+    private bool _inverseRayOrigins, _initialized;
     private bool _stepsPlaying, _sliding;
 
     void Awake()
@@ -69,6 +69,7 @@ public class CharacterController2D_01 : MonoBehaviour
         CharacterPhysics2D.Initialization();
         CharacterPhysics2D.CalculateRayOriginsInCollider();
         _inverseRayOrigins = false;
+        _initialized = true;
     }
 
     void LateUpdate()
@@ -332,5 +333,8 @@ public class CharacterController2D_01 : MonoBehaviour
         Vector3 scale = _transform.localScale;
         _transform.localScale = new Vector3(Mathf.Abs(scale.x) * _startDirection, scale.y, scale.z);
         CharacterPhysics2D.ResetCollidinPlatforms();
+        // Platforms went on moving while the controller was off; that is no push for the next step.
+        if (_initialized)
+            CharacterPhysics2D.UpdatePlatformsPositions();
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Quaternion, angles in degrees, Euler order Z, X, Y. Not the real engine.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -26,14 +25,6 @@ namespace UnityEngine
                 (float)(sy * cx * cz - cy * sx * sz),
                 (float)(cy * cx * sz - sy * sx * cz),
                 (float)(cy * cx * cz + sy * sx * sz));
-        }
-
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            axis.Normalize();
-            if (axis.sqrMagnitude == 0f) return identity;
-            double h = angle * Mathf.Deg2Rad * 0.5, s = Math.Sin(h);
-            return new Quaternion((float)(axis.x * s), (float)(axis.y * s), (float)(axis.z * s), (float)Math.Cos(h));
         }
 
         public Vector3 eulerAngles
@@ -110,6 +101,5 @@ namespace UnityEngine
         public bool Equals(Quaternion o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);
         public override bool Equals(object o) => o is Quaternion q && Equals(q);
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
     }
 }

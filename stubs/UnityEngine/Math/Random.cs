@@ -7,7 +7,5 @@ namespace UnityEngine
 
         // Float range: both ends inclusive.
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
-        // Int range: max exclusive (min if max <= min).
-        public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
     }
 }

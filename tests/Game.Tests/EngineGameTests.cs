@@ -1,0 +1,87 @@
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Game code on the stand-in's frame loop: panels fading over frames, on unscaled time, and the pause menu.
+public class EngineGameTests : System.IDisposable
+{
+    public EngineGameTests()
+    {
+        Engine.Reset();
+        Application.persistentDataPath = Directory.CreateTempSubdirectory("engine-game").FullName;
+    }
+
+    public void Dispose() => Engine.Reset();
+
+    static CanvasGroup group;
+
+    static UIPanel Panel()
+    {
+        UIPanel panel = null;
+        Engine.Build(() =>
+        {
+            group = new GameObject("Panel").AddComponent<CanvasGroup>();
+            group.alpha = 0;
+            panel = group.gameObject.AddComponent<UIPanel>();
+            foreach (var (name, value) in new (string, object)[] { ("_canvasGroup", group), ("_transitionTime", 0.1f) })
+                typeof(UIPanel).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, value);
+        });
+        return panel;
+    }
+
+    [Fact]
+    public void ShownPanelFadesInOverFramesAndTakesInput()
+    {
+        var panel = Panel();
+        panel.Show();
+        Assert.True(panel.isVisible && group.interactable && group.blocksRaycasts);
+        Engine.Step(1f / 60);
+        Assert.InRange(group.alpha, 0.01f, 0.99f);
+        Engine.Run(1);
+        Assert.Equal(1f, group.alpha);
+
+        panel.Hide();
+        Engine.Step(1f / 60);
+        Assert.True(group.interactable, "a fading panel still blocks input");
+        Engine.Run(1);
+        Assert.Equal(0f, group.alpha);
+        Assert.False(group.interactable || group.blocksRaycasts);
+    }
+
+    [Fact]
+    public void PanelStillFadesWhileTheGameIsPaused()
+    {
+        GameManager manager = null;
+        Engine.Build(() => manager = new GameObject("GameManager").AddComponent<GameManager>());
+        var panel = Panel();
+        manager.PauseGame();
+        Assert.Equal(0f, Time.timeScale);
+        panel.Show();
+        Engine.Run(1);
+        Assert.Equal(1f, group.alpha);
+        Assert.Equal(GameState.Paused, manager.gameState);
+    }
+
+    [Fact]
+    public void InGamePauseHidesTheHudAndShowsThePauseMenu()
+    {
+        Scenes.RegisterAll();
+        Scenes.Begin();
+        Host.Wait(0.5f);
+        LevelManager.Instance.LoadLevelFromChapter(1, 1);
+        Host.Wait(1);
+        Host.Tap();
+        Host.Wait(0.5f);
+        var hud = GameObject.Find("HUD").GetComponent<CanvasGroup>();
+        var pauseMenu = GameObject.Find("Pause Menu").GetComponent<CanvasGroup>();
+        Assert.True(hud.interactable);
+
+        Object.FindObjectOfType<InGameUI>().Pause();
+        Host.Wait(1);
+        Assert.Equal(GameState.Paused, GameManager.Instance.gameState);
+        Assert.False(hud.interactable);
+        Assert.True(pauseMenu.interactable);
+        Assert.Equal(1f, pauseMenu.alpha);
+    }
+}
