@@ -143,7 +143,7 @@ public static partial class Scenes
         var data = ScriptableObject.CreateInstance<PlatformData>();
         data.polygon2DPOintsGroups = new List<pointsGroup> { new pointsGroup { pointsGroupList = Box(4, 1).ToList() }, new pointsGroup { pointsGroupList = Box(3, 0.4f, 0, 3).ToList() } };
         (data.isCloud, data.ChildsNames, data.Childspositions) = (new[] { false, true }, new string[0], new Vector3[0]);
-        C<loadLeveOnscene>(Go("Platform Loader"), "platformsParent", root, "selectedPlatforms", new[] { data },
+        C<loadLeveOnscene>(Go("Platform Loader"), "platformsParent", root.transform, "selectedPlatforms", new[] { data },
             "selectedPlatformsPosition", new[] { new Vector2(70, 10) },
             "PlatformPrefab", PlatformPrefab(prefabs, "Platform", 8), "CloudPrefab", PlatformPrefab(prefabs, "Cloud", 10));
         prefabs.SetActive(false);

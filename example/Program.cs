@@ -1,5 +1,6 @@
 // The game's start: registers the scenes, loads the first, then reads commands line by line from
 // standard input and drives the stand-in's frame loop at 60 frames a second. The log prints as it goes.
+// An optional argument is the folder that keeps the save (the phone's persistent data).
 using System;
 using System.Globalization;
 using System.Linq;
@@ -10,8 +11,9 @@ using UnityEngine.UI;
 
 public static class Program
 {
-    public static void Main()
+    public static void Main(string[] args)
     {
+        if (args.Length > 0) Application.persistentDataPath = args[0];
         Scenes.RegisterAll();
         Scenes.Begin();
         Host.Wait(0.1f);

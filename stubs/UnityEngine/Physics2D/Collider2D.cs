@@ -15,20 +15,15 @@ namespace UnityEngine
 
         internal bool Live => this != null && enabled && gameObject.activeInHierarchy;
 
+        // The axis-aligned box around the world shape, at the object's depth.
         public Bounds bounds
         {
             get
             {
-                float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
-                foreach (var path in WorldPaths())
-                    foreach (var p in path)
-                    {
-                        minX = Math.Min(minX, p.x); minY = Math.Min(minY, p.y);
-                        maxX = Math.Max(maxX, p.x); maxY = Math.Max(maxY, p.y);
-                    }
-                float z = transform.position.z;
-                if (minX > maxX) return new Bounds(new Vector3(transform.position.x, transform.position.y, z), Vector3.zero);
-                return new Bounds(new Vector3((minX + maxX) / 2f, (minY + maxY) / 2f, z), new Vector3(maxX - minX, maxY - minY, 0f));
+                var b = Shape2D.Box(WorldPaths());
+                if (b.extents.x < 0f) b = new Bounds((Vector2)transform.position, Vector3.zero);
+                b.center.z = transform.position.z;
+                return b;
             }
         }
 
@@ -37,10 +32,7 @@ namespace UnityEngine
         public ColliderDistance2D Distance(Collider2D other)
         {
             if (other == null || !Live || !other.Live) return new ColliderDistance2D();
-            var a = WorldPaths();
-            var b = other.WorldPaths();
-            var d = Shape2D.Distance(a, b);
-            return new ColliderDistance2D { isValid = true, pointA = d.pointA, pointB = d.pointB, normal = d.normal, distance = d.distance };
+            return new ColliderDistance2D { distance = Shape2D.Distance(WorldPaths(), other.WorldPaths()) };
         }
     }
 
@@ -60,22 +52,10 @@ namespace UnityEngine
         // Replaced, never changed in place, so a clone made by copying fields keeps its own shape.
         Vector2[][] paths = { Array.Empty<Vector2>() };
 
-        public int pathCount
-        {
-            get => paths.Length;
-            set { var p = new Vector2[Math.Max(0, value)][]; for (int i = 0; i < p.Length; i++) p[i] = i < paths.Length ? paths[i] : Array.Empty<Vector2>(); paths = p; }
-        }
-
         public Vector2[] points
         {
-            get => paths.Length > 0 ? (Vector2[])paths[0].Clone() : Array.Empty<Vector2>();
-            set { if (paths.Length == 0) pathCount = 1; SetPath(0, value); }
-        }
-
-        public Vector2[] GetPath(int index)
-        {
-            if (index < 0 || index >= paths.Length) throw new ArgumentOutOfRangeException(nameof(index), "Path index is out of bounds.");
-            return (Vector2[])paths[index].Clone();
+            get => (Vector2[])paths[0].Clone();
+            set => SetPath(0, value);
         }
 
         public void SetPath(int index, Vector2[] points)

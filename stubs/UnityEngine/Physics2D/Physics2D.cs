@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public static partial class Physics2D
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
-
         // Enabled colliders of active objects; raycasts hit triggers too (the engine's default queriesHitTriggers).
         static IEnumerable<Collider2D> LiveColliders()
         {
@@ -16,7 +14,7 @@ namespace UnityEngine
         }
 
         // The nearest hit along the ray; a ray starting inside a collider hits it at distance 0 with normal -direction.
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             var best = new RaycastHit2D();
             Vector2 dir = direction.normalized;
@@ -136,43 +134,33 @@ namespace UnityEngine
             return false;
         }
 
-        // Separation between two shapes: positive when apart; when they overlap, minus the penetration
-        // depth (exact by separating axes for two convex shapes such as boxes; for a concave polygon,
+        // Separation between two shapes: the gap when apart; when they overlap, minus the depth
+        // (exact by separating axes for two convex shapes such as boxes; with a concave polygon,
         // the deepest vertex of one shape inside the other).
-        public static (float distance, Vector2 pointA, Vector2 pointB, Vector2 normal) Distance(Vector2[][] a, Vector2[][] b)
+        public static float Distance(Vector2[][] a, Vector2[][] b)
         {
-            bool overlapped = Overlap(a, b);
-            if (overlapped && Convex(a) && Convex(b)) return Penetration(a[0], b[0]);
-            float best = overlapped ? 0f : float.MaxValue;
-            Vector2 pA = Vector2.zero, pB = Vector2.zero;
-            bool found = false;
-            void Scan(Vector2[][] from, Vector2[][] to, bool fromIsA)
-            {
-                foreach (var path in from)
-                    foreach (var v in path)
-                    {
-                        if (overlapped && !Contains(to, v)) continue;
-                        float dv = float.MaxValue; Vector2 q = v;
-                        foreach (var tp in to)
-                            for (int i = 0, j = tp.Length - 1; i < tp.Length; j = i++)
-                            {
-                                Vector2 c = Closest(tp[j], tp[i], v);
-                                float dd = (c - v).magnitude;
-                                if (dd < dv) { dv = dd; q = c; }
-                            }
-                        if (dv == float.MaxValue) continue;
-                        if (overlapped ? dv > best : dv < best)
-                        {
-                            best = dv; found = true;
-                            if (fromIsA) { pA = v; pB = q; } else { pA = q; pB = v; }
-                        }
-                    }
-            }
-            Scan(a, b, true);
-            Scan(b, a, false);
-            if (!found && !overlapped) return (0f, Vector2.zero, Vector2.zero, Vector2.zero);
-            Vector2 n = (pB - pA).normalized;
-            return overlapped ? (-best, pA, pB, -n) : (best, pA, pB, n);
+            if (!Overlap(a, b))
+                return Math.Min(Gap(a, b, false), Gap(b, a, false));
+            if (Convex(a) && Convex(b)) return -Depth(a[0], b[0]);
+            return -Math.Max(Gap(a, b, true), Gap(b, a, true));
+        }
+
+        // Apart: the least distance from a vertex of one to an edge of the other. Inside: the
+        // greatest distance from a vertex of one inside the other to the other's edges.
+        static float Gap(Vector2[][] from, Vector2[][] to, bool inside)
+        {
+            float best = inside ? 0f : float.MaxValue;
+            foreach (var path in from)
+                foreach (var v in path)
+                {
+                    if (inside && !Contains(to, v)) continue;
+                    float dv = float.MaxValue;
+                    foreach (var tp in to)
+                        for (int i = 0, j = tp.Length - 1; i < tp.Length; j = i++)
+                            dv = Math.Min(dv, (Closest(tp[j], tp[i], v) - v).magnitude);
+                    if (dv != float.MaxValue) best = inside ? Math.Max(best, dv) : Math.Min(best, dv);
+                }
+            return best;
         }
 
         static bool Convex(Vector2[][] paths)
@@ -190,10 +178,10 @@ namespace UnityEngine
             return true;
         }
 
-        // Separating axes: the edge normal with the least overlap gives the depth and the normal from A to B.
-        static (float, Vector2, Vector2, Vector2) Penetration(Vector2[] a, Vector2[] b)
+        // Separating axes: the least overlap along the edge normals of either shape.
+        static float Depth(Vector2[] a, Vector2[] b)
         {
-            float depth = float.MaxValue; Vector2 axis = Vector2.zero;
+            float depth = float.MaxValue;
             foreach (var poly in new[] { a, b })
                 for (int i = 0, j = poly.Length - 1; i < poly.Length; j = i++)
                 {
@@ -201,13 +189,9 @@ namespace UnityEngine
                     if (n == Vector2.zero) continue;
                     Project(a, n, out float minA, out float maxA);
                     Project(b, n, out float minB, out float maxB);
-                    float o = Math.Min(maxA, maxB) - Math.Max(minA, minB);
-                    if (o < depth) { depth = o; axis = (maxB + minB) >= (maxA + minA) ? n : -n; }
+                    depth = Math.Min(depth, Math.Min(maxA, maxB) - Math.Max(minA, minB));
                 }
-            Project(a, axis, out _, out float top);
-            Vector2 pA = a[0];
-            foreach (var v in a) if (Vector2.Dot(v, axis) >= top) pA = v;
-            return (-depth, pA, pA - axis * depth, axis);
+            return depth;
         }
 
         static void Project(Vector2[] poly, Vector2 n, out float min, out float max)

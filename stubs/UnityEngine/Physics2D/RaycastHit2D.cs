@@ -15,11 +15,7 @@ namespace UnityEngine
 
     public partial struct ColliderDistance2D
     {
-        public Vector2 pointA { get; set; }
-        public Vector2 pointB { get; set; }
-        public Vector2 normal { get; internal set; }
+        // Apart: the gap between the shapes; overlapping: minus the depth.
         public float distance { get; set; }
-        public bool isOverlapped => distance < 0f;
-        public bool isValid { get; set; }
     }
 }

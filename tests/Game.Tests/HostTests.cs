@@ -1,0 +1,282 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// The host's scenes played through its commands, as a player would.
+public class HostTests : IDisposable
+{
+    readonly List<string> log = new List<string>();
+
+    public HostTests()
+    {
+        Engine.Reset();
+        Application.persistentDataPath = Directory.CreateTempSubdirectory("host").FullName;
+        Application.logMessageReceived += Collect;
+        Scenes.RegisterAll();
+    }
+
+    public void Dispose() => Application.logMessageReceived -= Collect;
+
+    void Collect(string message, string stack, LogType type) => log.Add(message);
+
+    static string Scene => SceneManager.GetActiveScene().name;
+    static GameState State => GameManager.Instance.gameState;
+    static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+    static bool Visible(string panel) => Find<UIPanel>(panel).isVisible;
+
+    // Starts the game; a returning player's save has level 1 open and the story seen.
+    static void Start(bool returning = false)
+    {
+        if (returning)
+        {
+            DataManager.LoadLevelData();
+            DataManager.levels = Enumerable.Range(0, 56).Select(i => new LevelSaveData(i == 0)).ToList();
+            DataManager.firstTime = false;
+            DataManager.SaveLevelData();
+        }
+        Scenes.Begin();
+        Host.Wait(0.5f);
+    }
+
+    static void Load(Action load, float seconds = 1)
+    {
+        load();
+        Host.Wait(seconds);
+    }
+
+    static void StartLevel(int chapter, int level)
+    {
+        Start();
+        Load(() => LevelManager.Instance.LoadLevelFromChapter(chapter, level));
+        Host.Tap();
+    }
+
+    // Waits up to the limit for the condition, frame by frame.
+    static bool WaitFor(Func<bool> done, float limit = 10)
+    {
+        for (float t = 0; t < limit && !done(); t += 1f / 60) Host.Wait(1f / 60);
+        return done();
+    }
+
+    [Fact]
+    public void StartsAtTheMainMenuWithItsMusic()
+    {
+        Start();
+        Assert.Equal(Scenes.First, Scene);
+        Assert.Equal(GameState.MainMenu, State);
+        Assert.Contains(log, m => m.Contains("event:/Ambient/MenuAmbient"));
+        Assert.Contains("scene=Main Menu With Animate state=MainMenu lives=10", Host.State());
+    }
+
+    [Fact]
+    public void MainMenuPanelsCreditsAndMute()
+    {
+        Start();
+        Assert.False(Host.Click("Credits"));   // the intro plays; the first tap skips it
+        Host.Tap();
+        Assert.True(Host.Click("Menu Settings"));
+        Host.Wait(0.5f);
+        Assert.True(Visible("Settings Panel") && !Visible("Start Panel") && !Visible("Credits Panel"));
+        Host.Click("Credits");
+        Host.Wait(1);
+        Assert.Equal(GameState.Credit, State);
+        Assert.Equal(1, Find<CanvasGroup>("Credits Screen").alpha);
+        Assert.Equal(0, Find<CanvasGroup>("Main Menu").alpha);
+        Host.Click("Credits Back");
+        Host.Wait(1);
+        Assert.Equal(GameState.MainMenu, State);
+        Assert.True(Host.Click("Mute"));
+        Assert.True(DataManager.muted);
+        Assert.Equal("muted", Find<Image>("Mute").sprite.name);
+        Host.Click("Mute");
+        Assert.False(DataManager.muted);
+    }
+
+    [Fact]
+    public void TapsThroughToLevelSelection()
+    {
+        Start(returning: true);
+        Host.Tap();
+        Host.Wait(3);
+        Host.Tap();   // the story starts
+        Assert.Contains(log, m => m.Contains("StoryBeginCin"));
+        Host.Tap();   // and is skipped
+        Host.Wait(1);
+        Assert.Equal("Level Selection", Scene);
+        Assert.Equal(GameState.LevelSelection, State);
+    }
+
+    [Fact]
+    public void LockedLevelDoesNothingAndAnOpenOneLoads()
+    {
+        Start(returning: true);
+        Load(() => LevelManager.Instance.LoadLevelSelectionMenu());
+        Assert.False(Host.Click("Level 1-2"));
+        Host.Wait(1);
+        Assert.Equal("Level Selection", Scene);
+        Assert.True(Host.Click("Level 1-1"));
+        Host.Wait(1);
+        Assert.Equal("Phase1_Level_1", Scene);
+        Assert.Equal(GameState.Waiting, State);
+    }
+
+    // Starts the level with a tap, ends the tutorial's freeze with another, and runs to the exit.
+    static bool PlayFirstLevel()
+    {
+        Host.Tap();
+        Assert.True(WaitFor(() => Time.timeScale == 0));
+        Host.Tap();
+        return WaitFor(() => Find<CanvasGroup>("Level Finished UI").interactable);
+    }
+
+    [Fact]
+    public void PlaysTheFirstLevelToItsFinishAndTheFinishButtons()
+    {
+        Start();
+        Host.Tap();
+        Host.Wait(3);
+        Host.Tap();   // a first start plays the story to its end, then the first level
+        Assert.True(WaitFor(() => Scene == "Phase1_Level_1"));
+        Host.Wait(1);
+        Assert.True(PlayFirstLevel());
+        Assert.True(DataManager.levels[0].isCompleted && DataManager.levels[1].isUnlocked);
+        Assert.True(DataManager.levels[0].isObjectiveDone.All(done => done));
+        Assert.Equal("Level Complete!", Find<Text>("Title").text);
+
+        Assert.True(Host.Click("Replay Level"));
+        Host.Wait(1);
+        Assert.False(Find<CanvasGroup>("Level Finished UI").interactable);
+        Assert.True(PlayFirstLevel());
+        Assert.True(Host.Click("Next Level"));
+        Host.Wait(1);
+        Assert.Equal("Phase1_Level_2", Scene);
+        LevelManager.Instance.LevelCompleted();   // as the exit does
+        Host.Wait(0.5f);
+        Assert.True(Host.Click("Level Select"));
+        Host.Wait(1);
+        Assert.Equal("Level Selection", Scene);
+        Assert.Equal(10, DataManager.LivesCount);
+    }
+
+    [Fact]
+    public void PauseResumeReplayAndBackToLevelSelection()
+    {
+        StartLevel(0, 7);
+        Host.Wait(0.5f);
+        Host.Pause();
+        Assert.Equal(GameState.Paused, State);
+        Assert.Equal(0, Time.timeScale);
+        Host.Wait(0.5f);
+        Assert.Contains("Pause Menu", Host.State());
+        Host.Click("Resume");
+        Assert.Equal(GameState.InGame, State);
+        Host.Key(KeyCode.Escape);
+        Assert.Equal(GameState.Paused, State);
+        Host.Click("Restart");   // a replay costs a life
+        Assert.Equal(9, DataManager.LivesCount);
+        Host.Wait(1);
+        Host.Key(KeyCode.Escape);
+        Host.Click("Quit Level");
+        Host.Wait(1);
+        Assert.Equal("Level Selection", Scene);
+        Assert.Equal(8, DataManager.LivesCount);
+    }
+
+    [Fact]
+    public void DeathsTakeLivesUntilTheAdPanel()
+    {
+        StartLevel(0, 7);
+        DataManager.LivesCount = 2;
+        Host.Swipe(Vector2.left);   // turned back, the player runs off the floor's start and falls out
+        Assert.True(WaitFor(() => DataManager.LivesCount == 1));
+        Assert.True(WaitFor(() => GameObject.Find("Player").transform.position.x > 1));   // carried back, it runs again
+        Assert.False(Visible("Show ad UI"));
+        Host.Swipe(Vector2.left);
+        Assert.True(WaitFor(() => DataManager.LivesCount == 0));
+        Host.Wait(0.5f);
+        Assert.True(Visible("Show ad UI"));   // the last life lost: an ad instead of a reload
+        Assert.True(Host.Click("Show ad UI"));   // a rewarded ad watched to its end
+        Assert.Equal(1, DataManager.LivesCount);
+    }
+
+    [Fact]
+    public void TutorialFreezeEndsWithItsSwipe()
+    {
+        StartLevel(0, 1);
+        Assert.True(WaitFor(() => Time.timeScale == 0));
+        Assert.NotNull(GameObject.Find("Hint Text"));
+        float y = GameObject.Find("Player").transform.position.y;
+        Host.Swipe(Vector2.up);
+        Assert.Equal(1, Time.timeScale);
+        Host.Wait(0.2f);
+        Assert.True(GameObject.Find("Player").transform.position.y > y + 0.5f);
+    }
+
+    [Fact]
+    public void ChapterPagerFollowsSwipes()
+    {
+        Start(returning: true);
+        Load(() => LevelManager.Instance.LoadLevelSelectionMenu());
+        var container = Find<RectTransform>("Chapter Container");
+        Host.Swipe(Vector2.left);
+        Host.Wait(1);
+        Assert.Equal(-1800, container.anchoredPosition.x, 0);
+        Host.Swipe(Vector2.right, fast: true);
+        Host.Wait(1);
+        Assert.Equal(0, container.anchoredPosition.x, 0);
+        Host.Swipe(Vector2.right);   // no chapter before the first
+        Host.Wait(1);
+        Assert.Equal(0, container.anchoredPosition.x, 0);
+    }
+
+    [Fact]
+    public void ChapterEndCutsceneSkipsToLevelSelection()
+    {
+        Start();
+        Load(() => LevelManager.Instance.LoadChapterEnd(0));
+        Assert.Equal("Chapter1End", Scene);
+        Assert.Equal(GameState.Cutscene, State);
+        Assert.Contains(log, m => m.Contains("StoryEndScene"));
+        Host.Tap();
+        Host.Wait(1);
+        Assert.Equal("Level Selection", Scene);
+    }
+
+    [Fact]
+    public void RatingPanelAsksOnceRated()
+    {
+        Start();
+        GameManager.Instance.AskForRating();
+        Host.Wait(0.5f);
+        Assert.True(Visible("Rating"));
+        Host.Click("Rate Later");
+        Host.Wait(0.5f);
+        Assert.False(Visible("Rating"));
+        GameManager.Instance.AskForRating();
+        Host.Wait(0.5f);
+        Host.Click("Rate Now");
+        Assert.Contains(log, m => m.Contains("market://details?id="));
+        Assert.Equal("RATED", PlayerPrefs.GetString("Rate"));
+        GameManager.Instance.AskForRating();
+        Host.Wait(0.5f);
+        Assert.False(Visible("Rating"));
+    }
+
+    [Fact]
+    public void LogViewerListsMessages()
+    {
+        Start();
+        var logUi = Find<RectTransform>("Log UI");
+        Host.Click("Show Log");
+        Assert.Equal(0, logUi.anchoredPosition.y);
+        Debug.Log("hello from the test");
+        Assert.Contains(GameObject.Find("Log List").GetComponentsInChildren<Text>(), t => t.text == "hello from the test");
+        Host.Click("Hide Log");
+        Assert.Equal(-1080, logUi.anchoredPosition.y);
+    }
+}
