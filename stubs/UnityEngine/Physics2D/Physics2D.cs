@@ -88,7 +88,7 @@ namespace UnityEngine
     }
 
     // Geometry of closed paths in world space (even-odd inside), shared by the collider queries.
-    internal static class Shape2D
+    internal static partial class Shape2D
     {
         public static bool Contains(Vector2[][] paths, Vector2 p)
         {
