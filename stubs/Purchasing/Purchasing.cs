@@ -55,7 +55,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            definitions.Add(new ProductDefinition(id, type));
+            definitions.Add(new ProductDefinition(id));
             return this;
         }
     }
@@ -63,12 +63,10 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; private set; }
-        public ProductType type { get; private set; }
 
-        internal ProductDefinition(string id, ProductType type)
+        internal ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
     }
 

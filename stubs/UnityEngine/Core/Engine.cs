@@ -17,7 +17,7 @@ namespace UnityEngine
 
         // ---- stand-in API ----
 
-        // One frame of realSeconds: Start, Update, coroutines, triggers, LateUpdate, animators, destroys.
+        // One frame of realSeconds: Start, Update, coroutines, triggers, animators, LateUpdate, destroys.
         public static void Step(float realSeconds)
         {
             Time.BeginFrame(realSeconds);
@@ -34,9 +34,9 @@ namespace UnityEngine
             foreach (var c in coroutines.ToList())
                 if (!c.owner.destroyed) c.Advance();
             Physics2D.StepTriggers();
+            Animator.StepAll(Time.deltaTime);
             foreach (var b in behaviours.ToList())
                 if (b.live && b.started && !b.destroyed) Call(b, "LateUpdate");
-            Animator.StepAll(Time.deltaTime);
             DestroyDue();
             coroutines.RemoveAll(c => c.done || c.owner.destroyed);
             Input.EndFrame();
@@ -48,7 +48,7 @@ namespace UnityEngine
             for (int i = 0, n = (int)Math.Round(seconds * fps); i < n; i++) Step(1f / fps);
         }
 
-        // Destroys every object (kept ones too) at once; clears scenes, input and time; PlayerPrefs reload from their file.
+        // Destroys every object (kept ones too) at once; clears scenes, input, time and trigger contacts; PlayerPrefs reload from their file.
         public static void Reset()
         {
             foreach (var go in GameObject.all.Where(g => g.transform.parent is null).ToList()) DestroyNow(go);
@@ -63,6 +63,7 @@ namespace UnityEngine
             PlayerPrefs.Unload();
             Application.quitRequested = false;
             Screen.Clear();
+            Physics2D.Clear();
         }
 
         public static void RegisterScene(string name, Action build) => SceneManager.Register(name, build);

@@ -52,8 +52,7 @@ namespace UnityEngine
                 return transform;
             }
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (req != null && !req.IsAbstract && GetComponent(req) is null) AddComponent(req);
+                if (r.m_Type0 != null && !r.m_Type0.IsAbstract && GetComponent(r.m_Type0) is null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             Engine.Added(c);
@@ -84,7 +83,6 @@ namespace UnityEngine
                 .FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy)?.gameObject;
         }
         public static GameObject FindGameObjectWithTag(string tag) => all.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => all.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
@@ -92,7 +90,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
         }
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {

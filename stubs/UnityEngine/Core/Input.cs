@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Input (keys, mouse button, touches) as the host sets them for the next frame. Not the real engine.
+// Stand-in for the Unity engine (UnityEngine): Input (keys, touches, mouse button 0 simulated from the first touch) as the host sets them for the next frame. Not the real engine.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -26,24 +26,20 @@ namespace UnityEngine
     public static partial class Input
     {
         static readonly HashSet<KeyCode> pending = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static readonly bool[] mouseWanted = new bool[3], mouseHeld = new bool[3], mouseBefore = new bool[3];
         static Touch[] pendingTouches, current = new Touch[0];
         static bool inFrame;
 
         // ---- stand-in setters ----
-        // Key down in the coming frame and held for it; up the frame after.
+        // Key down in the coming frame; up the frame after.
         public static void PressKey(KeyCode key) => pending.Add(key);
         // Touches for the coming frame only.
         public static void SetTouches(params Touch[] touches) => pendingTouches = touches;
-        // Held from the coming frame until set otherwise; down and up follow the changes.
-        public static void SetMouseButton(int button, bool held) => mouseWanted[button] = held;
 
         public static bool GetKeyDown(KeyCode key) => inFrame && down.Contains(key);
-        public static bool GetKey(KeyCode key) => inFrame && down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => inFrame && up.Contains(key);
-        public static bool GetMouseButton(int button) => mouseHeld[button];
-        public static bool GetMouseButtonDown(int button) => inFrame && mouseHeld[button] && !mouseBefore[button];
-        public static bool GetMouseButtonUp(int button) => inFrame && !mouseHeld[button] && mouseBefore[button];
+        // On a phone the first touch also acts as mouse button 0 (the engine's simulateMouseWithTouches).
+        public static bool GetMouseButtonDown(int button) =>
+            inFrame && button == 0 && System.Array.Exists(current, t => t.fingerId == 0 && t.phase == TouchPhase.Began);
         public static Touch[] touches => (Touch[])current.Clone();
         public static int touchCount => current.Length;
         public static Touch GetTouch(int index) => current[index];
@@ -56,8 +52,6 @@ namespace UnityEngine
             down.UnionWith(pending);
             pending.Clear();
             up.ExceptWith(down);
-            mouseHeld.CopyTo(mouseBefore, 0);
-            mouseWanted.CopyTo(mouseHeld, 0);
             current = pendingTouches ?? new Touch[0];
             pendingTouches = null;
             inFrame = true;
@@ -72,7 +66,6 @@ namespace UnityEngine
         internal static void Clear()
         {
             pending.Clear(); down.Clear(); up.Clear();
-            System.Array.Clear(mouseWanted); System.Array.Clear(mouseHeld); System.Array.Clear(mouseBefore);
             pendingTouches = null;
             current = new Touch[0];
             inFrame = false;

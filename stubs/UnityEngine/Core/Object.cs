@@ -81,32 +81,54 @@ namespace UnityEngine
             return go;
         }
 
-        // Shallow copy of the component's serialized fields (public or [SerializeField], and the stand-ins' property
-        // values) and Behaviour.enabled; references into the cloned hierarchy remapped to their clones, arrays and
-        // lists of objects copied with the same remapping. Other fields keep their initial values, as in the engine.
+        // Copy of the component's serialized fields (public or [SerializeField], and the stand-ins' property values) and
+        // Behaviour.enabled, sharing no mutable data with the original: references into the cloned hierarchy remapped to
+        // their clones, other objects (assets) shared; arrays, lists and [Serializable] plain objects copied, their
+        // elements and fields likewise; a UnityEvent is the clone's own. Other fields keep their initial values, as in the engine.
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
             if (from is Behaviour b) ((Behaviour)to).enabled0 = b.enabled0;
             for (var type = from.GetType(); type != typeof(MonoBehaviour) && type != typeof(Behaviour) && type != typeof(Component) && type != typeof(Transform); type = type.BaseType)
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!f.IsNotSerialized && (f.IsPublic || f.Name.StartsWith("<") || f.IsDefined(typeof(SerializeField))))
-                        f.SetValue(to, Remap(f.GetValue(from), map));
+                        f.SetValue(to, Remap(f.GetValue(from), map, 0));
         }
 
-        static object Remap(object value, Dictionary<Object, Object> map)
+        // The engine serializes plain classes by value down to a fixed depth.
+        const int MaxDepth = 10;
+
+        static object Remap(object value, Dictionary<Object, Object> map, int depth)
         {
-            if (value is Object o) return map.TryGetValue(o, out var c) ? c : o;
-            if (value is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
+            switch (value)
             {
-                var copy = (Array)a.Clone();
-                for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
+                case null: return null;
+                case Object o: return map.TryGetValue(o, out var c) ? c : o;
+                case Events.UnityEventBase e: return e.CloneForInstantiate();
+                case Array a:
+                {
+                    var copy = (Array)a.Clone();
+                    if (a.Rank == 1 && !a.GetType().GetElementType().IsValueType)
+                        for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map, depth), i);
+                    return copy;
+                }
+            }
+            var type = value.GetType();
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var copy = (IList)Activator.CreateInstance(type);
+                foreach (var item in (IList)value) copy.Add(Remap(item, map, depth));
                 return copy;
             }
-            if (value is IList list && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>)
-                && typeof(Object).IsAssignableFrom(value.GetType().GetGenericArguments()[0]))
+            if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type)
+                && !(type.Namespace ?? "").StartsWith("System") && depth < MaxDepth)
             {
-                var copy = (IList)Activator.CreateInstance(value.GetType());
-                foreach (var item in list) copy.Add(Remap(item, map));
+                object copy;
+                try { copy = Activator.CreateInstance(type, true); }
+                catch (MissingMethodException) { copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type); }
+                for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                            f.SetValue(copy, Remap(f.GetValue(value), map, depth + 1));
                 return copy;
             }
             return value;

@@ -26,10 +26,9 @@ namespace UnityEngine
                     foreach (var line in File.ReadAllLines(loadedFrom))
                     {
                         var p = line.Split('\t');
-                        if (p.Length != 3) continue;
+                        if (p.Length != 3 || (p[0] != "s" && p[0] != "f")) continue;
                         var (key, text) = (Uri.UnescapeDataString(p[1]), Uri.UnescapeDataString(p[2]));
-                        values[key] = p[0] == "i" ? int.Parse(text, CultureInfo.InvariantCulture)
-                            : p[0] == "f" ? float.Parse(text, CultureInfo.InvariantCulture) : (object)text;
+                        values[key] = p[0] == "f" ? float.Parse(text, CultureInfo.InvariantCulture) : (object)text;
                     }
                 return values;
             }
@@ -39,7 +38,7 @@ namespace UnityEngine
 
         public static void Save()
         {
-            var lines = Values.Select(kv => string.Join("\t", kv.Value is int ? "i" : kv.Value is float ? "f" : "s",
+            var lines = Values.Select(kv => string.Join("\t", kv.Value is float ? "f" : "s",
                 Uri.EscapeDataString(kv.Key), Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));
             Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
             File.WriteAllLines(FilePath, lines);
@@ -48,14 +47,8 @@ namespace UnityEngine
         static void Set(string key, object value) { Values[key] = value; Save(); }
         static T Get<T>(string key, T defaultValue) => Values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
 
-        public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
-        public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
     }
 }

@@ -16,6 +16,7 @@ namespace UnityEngine.SceneManagement
         static Scene active = new Scene { name = "", buildIndex = -1 };
         static int pendingIndex = -1;
         static AsyncOperation pendingOp;
+        static readonly List<AsyncOperation> replacedOps = new List<AsyncOperation>();
         static bool inFrame;
 
         public static Scene GetActiveScene() => active;
@@ -28,7 +29,7 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex)
         {
             if (!Valid(sceneBuildIndex, "#" + sceneBuildIndex)) return;
-            if (inFrame) { pendingIndex = sceneBuildIndex; pendingOp = null; }
+            if (inFrame) Replace(sceneBuildIndex, null);
             else Load(sceneBuildIndex);
         }
 
@@ -37,8 +38,17 @@ namespace UnityEngine.SceneManagement
         {
             int index = Index(sceneName);
             if (!Valid(index, sceneName)) return null;
-            pendingIndex = index;
-            return pendingOp = new AsyncOperation();
+            var op = new AsyncOperation();
+            Replace(index, op);
+            return op;
+        }
+
+        // A load asked for later in the frame replaces a pending one; the replaced operation is reported done
+        // when the load that replaced it happens, so no caller waits on it for ever.
+        static void Replace(int index, AsyncOperation op)
+        {
+            if (pendingOp != null) replacedOps.Add(pendingOp);
+            (pendingIndex, pendingOp) = (index, op);
         }
 
         static int Index(string name) => scenes.FindIndex(s => s.name == name);
@@ -53,8 +63,8 @@ namespace UnityEngine.SceneManagement
         static void Load(int index)
         {
             Engine.DestroyScene();
+            Engine.Build(scenes[index].build);   // Awake/OnEnable for the whole new scene run when it returns
             active = new Scene { name = scenes[index].name, buildIndex = index };
-            Engine.Build(scenes[index].build);
         }
 
         internal static void Register(string name, Action build) => scenes.Add((name, build));
@@ -63,10 +73,12 @@ namespace UnityEngine.SceneManagement
         {
             inFrame = frameStarts;
             if (!frameStarts || pendingIndex < 0) return;
-            var (index, op) = (pendingIndex, pendingOp);
+            var (index, op, replaced) = (pendingIndex, pendingOp, replacedOps.ToArray());
             (pendingIndex, pendingOp) = (-1, null);
+            replacedOps.Clear();
             Load(index);
             if (op != null) op.isDone = true;
+            foreach (var r in replaced) r.isDone = true;
         }
 
         internal static void Clear()
@@ -74,6 +86,7 @@ namespace UnityEngine.SceneManagement
             scenes.Clear();
             active = new Scene { name = "", buildIndex = -1 };
             (pendingIndex, pendingOp, inFrame) = (-1, null, false);
+            replacedOps.Clear();
         }
     }
 }

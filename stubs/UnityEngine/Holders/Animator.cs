@@ -15,18 +15,14 @@ namespace UnityEngine
     public partial struct AnimatorClipInfo
     {
         public AnimationClip clip { get; internal set; }
-        public float weight { get; internal set; }
     }
 
     public partial struct AnimatorStateInfo
     {
         internal string name;
         public float normalizedTime { get; internal set; }
-        /// <summary>The state's duration in seconds (its clip's length; 1 with no clip).</summary>
-        public float length { get; internal set; }
         /// <summary>The state's own speed; states here play at 1.</summary>
         public float speed => 1f;
-        public bool IsName(string name) => this.name == name;
     }
 
     public partial class AnimatorControllerParameter { public string name { get; internal set; } }
@@ -41,7 +37,7 @@ namespace UnityEngine
     /// <summary>
     /// Stand-in handle: the host fills <see cref="clips"/> (one state per clip, named as the clip; the first is
     /// the state it starts in; Play of a name with no clip enters a state of length 1) and <see cref="behaviours"/>
-    /// (the StateMachineBehaviours of its states). Triggers stay set until ResetTrigger, as no transitions are modelled.
+    /// (the StateMachineBehaviours of its states). Triggers stay set, as no transitions are modelled.
     /// </summary>
     public partial class Animator : Behaviour
     {
@@ -56,13 +52,8 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
 
         public void SetBool(string name, bool value) => values[name] = value;
-        public bool GetBool(string name) => values.TryGetValue(name, out var v) && v is bool b && b;
         public void SetFloat(string name, float value) => values[name] = value;
-        public float GetFloat(string name) => values.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public void SetInteger(string name, int value) => values[name] = value;
-        public int GetInteger(string name) => values.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void SetTrigger(string name) => values[name] = true;
-        public void ResetTrigger(string name) => values[name] = false;
 
         /// <summary>The parameters set so far (no controller asset declares them here).</summary>
         public AnimatorControllerParameter[] parameters =>
@@ -72,10 +63,10 @@ namespace UnityEngine
         AnimationClip Clip => clips.FirstOrDefault(c => c && c.name == StateName);
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
-            new AnimatorStateInfo { name = StateName, normalizedTime = time, length = Clip ? Clip.length : 1f };
+            new AnimatorStateInfo { name = StateName, normalizedTime = time };
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
-            Clip ? new[] { new AnimatorClipInfo { clip = Clip, weight = 1f } } : new AnimatorClipInfo[0];
+            Clip ? new[] { new AnimatorClipInfo { clip = Clip } } : new AnimatorClipInfo[0];
 
         /// <summary>
         /// Switches to the state (re-entering it if current): OnStateExit on the behaviours for the state left, then
@@ -112,7 +103,7 @@ namespace UnityEngine
             return (int)~crc;
         }
 
-        /// <summary>Called by the frame loop after LateUpdate: every enabled animator on an active object advances its state.</summary>
+        /// <summary>Called by the frame loop before LateUpdate: every enabled animator on an active object advances its state.</summary>
         internal static void StepAll(float dt)
         {
             foreach (var a in FindObjectsOfType<Animator>())

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public partial class Camera : Behaviour
     {
-        float? _aspect;
-
         /// <summary>The first enabled camera on an active object tagged MainCamera.</summary>
         public static Camera main
         {
@@ -16,8 +14,8 @@ namespace UnityEngine
         }
 
         public float orthographicSize { get; set; } = 5f;
-        /// <summary>Width over height of the screen unless set.</summary>
-        public float aspect { get => _aspect ?? (float)Screen.width / Screen.height; set => _aspect = value; }
+        /// <summary>Width over height of the screen.</summary>
+        public float aspect => (float)Screen.width / Screen.height;
 
         /// <summary>Orthographic: screen pixels (origin bottom left) to world; z is the distance in front of the camera.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 position)

@@ -11,8 +11,6 @@ namespace UnityEngine
         (Vector2 offset, Vector2 scale) Get(string name) => textures.TryGetValue(name, out var v) ? v : (Vector2.zero, Vector2.one);
         public void SetTextureOffset(string name, Vector2 value) => textures[name] = (value, Get(name).scale);
         public void SetTextureScale(string name, Vector2 value) => textures[name] = (Get(name).offset, value);
-        public Vector2 GetTextureOffset(string name) => Get(name).offset;
-        public Vector2 GetTextureScale(string name) => Get(name).scale;
     }
 
     /// <summary>A Renderer is a Component (not a Behaviour) with its own enabled flag, as in the engine.</summary>
@@ -36,10 +34,9 @@ namespace UnityEngine
 
     public partial class LineRenderer : Renderer
     {
-        Vector3[] positions = new Vector3[2];
-        public int positionCount { get => positions.Length; set => System.Array.Resize(ref positions, value); }
+        [SerializeField] Vector3[] positions = new Vector3[2];
+        public int positionCount { set => System.Array.Resize(ref positions, value); }
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public partial class Mesh : Object
@@ -63,7 +60,7 @@ namespace UnityEngine
         [SerializeField] int _maxParticles = 1000;
         [SerializeField] bool _emission = true;
 
-        public bool isPlaying { get; private set; }
+        internal bool isPlaying;
 
         public void Play(bool withChildren = true)
         {
@@ -85,8 +82,9 @@ namespace UnityEngine
 
         public partial struct Particle
         {
-            public Vector3 position { get; set; }
-            public Vector3 velocity { get; set; }
+            public Vector3 position { get; }
+            internal Vector3 velocity0;
+            public Vector3 velocity { set => velocity0 = value; }
         }
 
         public partial struct MainModule
@@ -94,8 +92,8 @@ namespace UnityEngine
             readonly ParticleSystem ps;
             internal MainModule(ParticleSystem ps) { this.ps = ps; }
             public float duration { get => ps._duration; set => ps._duration = value; }
-            public float startLifetime { get => ps._startLifetime; set => ps._startLifetime = value; }
-            public int maxParticles { get => ps._maxParticles; set => ps._maxParticles = value; }
+            public float startLifetime { set => ps._startLifetime = value; }
+            public int maxParticles => ps._maxParticles;
         }
 
         public partial struct EmissionModule

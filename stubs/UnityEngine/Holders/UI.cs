@@ -47,7 +47,7 @@ namespace UnityEngine.UI
     {
         public partial class ButtonClickedEvent : UnityEvent { }
 
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
         /// <summary>
         /// Stand-in for a tap on the button. As on a device, a button that is disabled, on an inactive object,

@@ -23,13 +23,6 @@ namespace UnityEngine
 
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
-        public Vector3 normalized { get { var v = this; v.Normalize(); return v; } }
-
-        public void Normalize()
-        {
-            float m = magnitude;
-            if (m > 1e-5f) this /= m; else this = zero;
-        }
 
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);

@@ -6,7 +6,7 @@ namespace UnityEngine
     public partial class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
+        public Vector2 offset { get; }
 
         // The shape in world space: closed paths, inside by the even-odd rule.
         internal virtual Vector2[][] WorldPaths() => Array.Empty<Vector2[]>();
@@ -49,8 +49,8 @@ namespace UnityEngine
 
     public partial class PolygonCollider2D : Collider2D
     {
-        // Replaced, never changed in place, so a clone made by copying fields keeps its own shape.
-        Vector2[][] paths = { Array.Empty<Vector2>() };
+        // The local paths; serialized, so Instantiate gives the clone a copy of the shape.
+        [SerializeField] Vector2[][] paths = { Array.Empty<Vector2>() };
 
         public Vector2[] points
         {

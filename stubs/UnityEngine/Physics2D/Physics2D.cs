@@ -38,6 +38,8 @@ namespace UnityEngine
         // Current overlapping pairs that include a trigger.
         static readonly HashSet<(Collider2D, Collider2D)> pairs = new HashSet<(Collider2D, Collider2D)>(Unordered.Instance);
 
+        internal static void Clear() => pairs.Clear();   // Engine.Reset
+
         sealed class Unordered : IEqualityComparer<(Collider2D, Collider2D)>
         {
             public static readonly Unordered Instance = new Unordered();
