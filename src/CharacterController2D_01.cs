@@ -33,6 +33,8 @@ public class CharacterController2D_01 : MonoBehaviour
     private CharacterSFXEmitter _sfx;
     private PlayerMovementController_01 _movement;
     private float _startDirection;
+    private Vector3 _startScale;
+    private float _startJumpMagnitude, _startDoubleJumpMagnitude, _startGravity, _startGravityInJump;
     private float _dashTimeLeft;
     private bool _inverseRayOrigins, _initialized;
     private bool _stepsPlaying, _sliding;
@@ -43,6 +45,14 @@ public class CharacterController2D_01 : MonoBehaviour
         _sfx = GetComponent<CharacterSFXEmitter>();
         _movement = GetComponent<PlayerMovementController_01>();
         _startDirection = Mathf.Sign(_transform.localScale.x);
+        _startScale = _transform.localScale;
+        _startJumpMagnitude = JumpMagnitude;
+        _startDoubleJumpMagnitude = DoubleJumpMagnitude;
+        if (_movement)
+        {
+            _startGravity = _movement.Gravity;
+            _startGravityInJump = _movement.GravityInJump;
+        }
         _state.SetNormalizedHorizontalSpeed(_startDirection);
 
         CharacterPhysics2D_01 physics = CharacterPhysics2D;
@@ -308,30 +318,25 @@ public class CharacterController2D_01 : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Velocity, state and platform contacts back to the start of a run. A gravity flip is turned
-    /// back with everything ChangeGravityField flipped with it.
+    /// Velocity, state and platform contacts back to the start of a run, with the gravity, jumps and
+    /// scale the run started with (a gravity field flips them, a grab zeroes the gravity).
     /// </summary>
     public void HardReset()
     {
         if (_state.InverseGravity)
-        {
             _state.ChangeGravity();
-            JumpMagnitude *= -1;
-            DoubleJumpMagnitude *= -1;
-            if (_movement)
-            {
-                _movement.Gravity *= -1;
-                _movement.GravityInJump *= -1;
-            }
-            Vector3 flipped = _transform.localScale;
-            _transform.localScale = new Vector3(flipped.x, -flipped.y, flipped.z);
+        JumpMagnitude = _startJumpMagnitude;
+        DoubleJumpMagnitude = _startDoubleJumpMagnitude;
+        if (_movement)
+        {
+            _movement.Gravity = _startGravity;
+            _movement.GravityInJump = _startGravityInJump;
         }
+        _transform.localScale = _startScale;
         _velocity = Vector2.zero;
         _dashTimeLeft = 0f;
         LastMove = InputManager.MoveType.None;
         _state.Reset_UpdateStates(_startDirection);
-        Vector3 scale = _transform.localScale;
-        _transform.localScale = new Vector3(Mathf.Abs(scale.x) * _startDirection, scale.y, scale.z);
         CharacterPhysics2D.ResetCollidinPlatforms();
         // Platforms went on moving while the controller was off; that is no push for the next step.
         if (_initialized)

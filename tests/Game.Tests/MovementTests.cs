@@ -326,6 +326,24 @@ public class MovementTests
     }
 
     [Fact]
+    public void AGrabHoldsItAndTheResetGivesItsRunAndGravityBack()
+    {
+        Build(pieces: () => Trigger<GrabbablePlatform>(4, 1, 1, 2));
+        Engine.Run(1.5f);
+        float x = X;
+        Engine.Run(0.5f);
+        Assert.Equal(x, X);
+        Assert.Equal(0, player.GetComponent<PlayerMovementController_01>().Gravity);
+
+        player.transform.position = new Vector3(-10, 1, 0);   // carried back to the start, as PlayerVFX does
+        controller.HardReset();
+        Key(KeyCode.UpArrow);
+        Assert.True(MaxY(1.2f) > 2);
+        AssertStandingAt(1);
+        Assert.True(X > -8);
+    }
+
+    [Fact]
     public void ABoosterAndAJumpPadThrowIt()
     {
         Build(pieces: () =>
