@@ -18,7 +18,7 @@ public class ChapterList : MonoBehaviour
         {
             // Chapter 1 needs nothing; later chapters need the previous chapter's objective
             // requirement met.
-            if (items[level].chapterIndex - 1 == 0 || LevelManager.Instance.GetChapterRequirement(items[level].chapterIndex - 1) <= LevelManager.Instance.objectivesDone)
+            if (items[level].chapterIndex - 1 == 0 || LevelManager.Instance.GetChapterRequirement(items[level].chapterIndex - 2) <= LevelManager.Instance.objectivesDone)
             {
                 // One shared marker is re-parented, so the last level that qualifies keeps it.
                 pulseEffect.transform.SetParent(items[level].transform);

@@ -685,6 +685,10 @@ public class LevelManager : MonoBehaviour
         //// send analytics
 
         AnalyticsManager.Instance.OnLevelComplete(currentLevel.sceneName, _currentChapter, _currentLevelIndex, currentLevel.objectives, isCompleteGame, currentlyObjective);
+        if (_currentChapter == 0 && _currentLevelIndex < 6)
+        {
+            AnalyticsManager.Instance.TutorialFunelSteps(new[] { "step03", "step09", "step13", "step17", "step22", "step27" }[_currentLevelIndex]);
+        }
 
         //// prompt for rating at the end of specific levels
         if (!DataManager.levels[levelIndex].isCompleted)

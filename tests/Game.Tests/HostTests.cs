@@ -125,6 +125,21 @@ public class HostTests : IDisposable
         Assert.Equal(GameState.Waiting, State);
     }
 
+    [Fact]
+    public void ThePulseMarksTheNextLevelOfAChapterItsObjectivesOpened()
+    {
+        // Chapter 1 finished with 30 objectives: chapter 2 (20 needed) is open, chapter 3 (48) is not.
+        DataManager.LoadLevelData();
+        DataManager.levels = Enumerable.Range(0, 56).Select(i => new LevelSaveData(i <= 14) { isCompleted = i < 14 }).ToList();
+        for (int i = 0; i < 10; i++) DataManager.levels[i].isObjectiveDone = new[] { true, true, true };
+        DataManager.firstTime = false;
+        DataManager.SaveLevelData();
+        Scenes.Begin();
+        Host.Wait(0.5f);
+        Load(() => LevelManager.Instance.LoadLevelSelectionMenu());
+        Assert.NotNull(GameObject.Find("Level 2-1").transform.Find("Pulse"));
+    }
+
     // Starts the level with a tap, ends the tutorial's freeze with another, and runs to the exit.
     static bool PlayFirstLevel()
     {
@@ -147,6 +162,7 @@ public class HostTests : IDisposable
         Assert.True(DataManager.levels[0].isCompleted && DataManager.levels[1].isUnlocked);
         Assert.True(DataManager.levels[0].isObjectiveDone.All(done => done));
         Assert.Equal("Level Complete!", Find<Text>("Title").text);
+        Assert.Contains(log, m => m.Contains("step03_level01_reach_goal"));
 
         Assert.True(Host.Click("Replay Level"));
         Host.Wait(1);
