@@ -26,6 +26,7 @@ public class BirdJuice : MonoBehaviour
         {
             bird.SetTrigger("Fly");
             birdsReady = false;
+            StartCoroutine(GetReadyIn(refreshTime));
         }
     }
 

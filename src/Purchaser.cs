@@ -78,6 +78,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
     void BuyProductID(string productId)
     {
+        isRestore = false;
         if (!IsInitialized())
         {
             _purchaseUnlimitedHeart.PurchaseFailed();

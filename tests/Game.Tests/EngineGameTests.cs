@@ -84,4 +84,30 @@ public class EngineGameTests : System.IDisposable
         Assert.True(pauseMenu.interactable);
         Assert.Equal(1f, pauseMenu.alpha);
     }
+
+    [Fact]
+    public void BirdsAreReadyToFlyAgainOnlyAfterTheirRefreshTime()
+    {
+        BirdJuice birds = null;
+        GameObject player = null;
+        Engine.Build(() =>
+        {
+            birds = new GameObject("Birds").AddComponent<BirdJuice>();
+            birds.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+            typeof(BirdJuice).GetField("bird", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(birds, new GameObject("Bird").AddComponent<Animator>());
+            player = new GameObject("Player") { tag = "Player" };
+            player.AddComponent<BoxCollider2D>();
+            player.transform.position = new Vector3(10, 0, 0);
+        });
+        bool Ready() => (bool)typeof(BirdJuice).GetField("birdsReady", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(birds);
+        Engine.Step(1f / 60);
+        player.transform.position = Vector3.zero;
+        Engine.Step(1f / 60);
+        Assert.False(Ready());
+        player.transform.position = new Vector3(10, 0, 0);
+        Engine.Run(4.5f);
+        Assert.False(Ready());
+        Engine.Run(1);
+        Assert.True(Ready());
+    }
 }

@@ -154,6 +154,7 @@ public class ServicesTests : System.IDisposable
         Assert.True(payWall.isVisible);
         Assert.False(resultBox.isVisible);
         Assert.Equal("", resultText.text ?? "");
+        Assert.DoesNotContain("Design Purchaesd", GA_Wrapper.SentEvents);
 
         Restart();
         Assert.False(Root().fullGame);
@@ -172,6 +173,7 @@ public class ServicesTests : System.IDisposable
         Assert.False(payWall.isVisible);
         Assert.True(resultBox.isVisible);
         Assert.Equal("You have successfully purchased all chapters.\nThank you for the support.", resultText.text);
+        Assert.Contains("Design Purchaesd", GA_Wrapper.SentEvents);
 
         Restart();
         Assert.True(Root().fullGame);
