@@ -127,8 +127,7 @@ public static class Host
         {
             var p = player.transform.position;
             object state = player.GetComponent<CharacterController2D_01>().State;
-            var flags = state.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(m => m.PropertyType == typeof(bool) && (bool)m.GetValue(state)).Select(m => m.Name)
-                .Concat(state.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Where(m => m.FieldType == typeof(bool) && (bool)m.GetValue(state)).Select(m => m.Name));
+            var flags = state.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(m => m.PropertyType == typeof(bool) && (bool)m.GetValue(state)).Select(m => m.Name);
             where = FormattableString.Invariant($" player=({p.x:0.00},{p.y:0.00}) [{string.Join(",", flags)}]");
         }
         var panels = UnityEngine.Object.FindObjectsOfType<CanvasGroup>().Where(g => !g.GetComponent<Button>() && Shown(g.transform)).Select(g => g.name);

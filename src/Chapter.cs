@@ -7,7 +7,7 @@ using System;
 [Serializable]
 public class Chapter
 {
-    public Level[] levels = new Level[0];
+    public Level[] levels;
     public int starsRequired;
 
     public int length { get { return levels.Length; } }

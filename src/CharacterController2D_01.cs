@@ -36,7 +36,7 @@ public class CharacterController2D_01 : MonoBehaviour
     private Vector3 _startScale;
     private float _startJumpMagnitude, _startDoubleJumpMagnitude, _startGravity, _startGravityInJump;
     private float _dashTimeLeft;
-    private bool _inverseRayOrigins, _initialized;
+    private bool _inverseRayOrigins;
     private bool _stepsPlaying, _sliding;
 
     void Awake()
@@ -48,11 +48,8 @@ public class CharacterController2D_01 : MonoBehaviour
         _startScale = _transform.localScale;
         _startJumpMagnitude = JumpMagnitude;
         _startDoubleJumpMagnitude = DoubleJumpMagnitude;
-        if (_movement)
-        {
-            _startGravity = _movement.Gravity;
-            _startGravityInJump = _movement.GravityInJump;
-        }
+        _startGravity = _movement.Gravity;
+        _startGravityInJump = _movement.GravityInJump;
         _state.SetNormalizedHorizontalSpeed(_startDirection);
 
         CharacterPhysics2D_01 physics = CharacterPhysics2D;
@@ -62,10 +59,7 @@ public class CharacterController2D_01 : MonoBehaviour
         if (physics.Level == null)
         {
             GameObject level = GameObject.Find("Level");
-            if (level != null)
-                physics.Level = level.transform;
-            else
-                Debug.LogError("CharacterController2D_01: no Level holds the platforms");
+            physics.Level = level.transform;
         }
         physics.AllMask = LayerMask.GetMask("Platform", "edge", "Cloud");
         physics.PlatformMask = LayerMask.GetMask("Platform");
@@ -78,8 +72,6 @@ public class CharacterController2D_01 : MonoBehaviour
         // Start, not Awake: platforms built by other scripts' Start are in the Level by now.
         CharacterPhysics2D.Initialization();
         CharacterPhysics2D.CalculateRayOriginsInCollider();
-        _inverseRayOrigins = false;
-        _initialized = true;
     }
 
     void LateUpdate()
@@ -173,10 +165,8 @@ public class CharacterController2D_01 : MonoBehaviour
 
         _velocity = deltaMovement / Time.deltaTime;
         Vector2 max = physics.maxVelocity;
-        if (max.x > 0)
-            _velocity.x = Mathf.Clamp(_velocity.x, -max.x, max.x);
-        if (max.y > 0)
-            _velocity.y = Mathf.Clamp(_velocity.y, -max.y, max.y);
+        _velocity.x = Mathf.Clamp(_velocity.x, -max.x, max.x);
+        _velocity.y = Mathf.Clamp(_velocity.y, -max.y, max.y);
         // Lifts made by a slope or an edge place the character; they do not throw it upward.
         if (_state.IsMovingUpSlope || _state.IsClimbingFromEdge || _state.IsSlidingFromEdge)
             _velocity.y = 0;
@@ -198,7 +188,7 @@ public class CharacterController2D_01 : MonoBehaviour
             _stepsPlaying = running;
             if (running)
                 PlaySFX("Steps");
-            else if (_sfx)
+            else
                 _sfx.StopSFX("Steps");
         }
         bool sliding = _state.IsRollingWhenGoUpSople ||
@@ -210,8 +200,7 @@ public class CharacterController2D_01 : MonoBehaviour
 
     private void PlaySFX(string sound)
     {
-        if (_sfx)
-            _sfx.EmitSFX(sound);
+        _sfx.EmitSFX(sound);
     }
 
     void OnTriggerEnter2D(Collider2D other)
@@ -323,15 +312,10 @@ public class CharacterController2D_01 : MonoBehaviour
     /// </summary>
     public void HardReset()
     {
-        if (_state.InverseGravity)
-            _state.ChangeGravity();
         JumpMagnitude = _startJumpMagnitude;
         DoubleJumpMagnitude = _startDoubleJumpMagnitude;
-        if (_movement)
-        {
-            _movement.Gravity = _startGravity;
-            _movement.GravityInJump = _startGravityInJump;
-        }
+        _movement.Gravity = _startGravity;
+        _movement.GravityInJump = _startGravityInJump;
         _transform.localScale = _startScale;
         _velocity = Vector2.zero;
         _dashTimeLeft = 0f;
@@ -339,7 +323,6 @@ public class CharacterController2D_01 : MonoBehaviour
         _state.Reset_UpdateStates(_startDirection);
         CharacterPhysics2D.ResetCollidinPlatforms();
         // Platforms went on moving while the controller was off; that is no push for the next step.
-        if (_initialized)
-            CharacterPhysics2D.UpdatePlatformsPositions();
+        CharacterPhysics2D.UpdatePlatformsPositions();
     }
 }

@@ -42,8 +42,7 @@ public class CharacterState2D_01
     }
 
     /// <summary>
-    /// Back to the start of a run, facing the given way. Gravity is left as it is: the controller
-    /// turns it back together with the gravity values it belongs to.
+    /// Back to the start of a run, facing the given way, under normal gravity.
     /// </summary>
     public void Reset_UpdateStates(float normalizedHorizontalSpeed)
     {
@@ -52,7 +51,7 @@ public class CharacterState2D_01
         Grounded = true;
         IsIdle = Dashing = OnTheAirAfterDash = Fallingstarted = IsFalling = false;
         IsSwipingup = IsDoubleJumpDone = IsswipingDown = IsClimbingFromEdge = IsSlidingFromEdge = false;
-        DeadOrReachedExit = false;
+        DeadOrReachedExit = InverseGravity = false;
     }
 
     public void NewFrame_UpdateStates()

@@ -7,5 +7,5 @@ using System;
 public class Level
 {
     public string sceneName;
-    public Objective[] objectives = new Objective[3];
+    public Objective[] objectives;
 }

@@ -9,19 +9,17 @@ public class LevelEnd : MonoBehaviour
     [SerializeField]
     private bool _locked;
 
-    private bool _lockedAtStart;
     private Collider2D _collider;
 
     void Awake()
     {
-        _lockedAtStart = _locked;
         _collider = GetComponent<Collider2D>();
-        SetLocked(_locked);
+        Reset();
     }
 
     public void Unlock()
     {
-        SetLocked(false);
+        _collider.enabled = true;
     }
 
     /// <summary>
@@ -29,15 +27,6 @@ public class LevelEnd : MonoBehaviour
     /// </summary>
     public void Reset()
     {
-        SetLocked(_lockedAtStart);
-    }
-
-    private void SetLocked(bool locked)
-    {
-        _locked = locked;
-        if (_collider)
-        {
-            _collider.enabled = !locked;
-        }
+        _collider.enabled = !_locked;
     }
 }

@@ -13,7 +13,6 @@ public class LevelSaveData
     public LevelSaveData(bool unlocked)
     {
         isUnlocked = unlocked;
-        isCompleted = false;
         isObjectiveDone = new bool[3];
     }
 }

@@ -31,7 +31,7 @@ public class LifeManager : MonoBehaviour
 
     void Update()
     {
-        if (DataManager.levels == null || DataManager.LivesCount >= MaxLives)
+        if (DataManager.LivesCount >= MaxLives)
             return;
 
         // Wall-clock time, so lives also come back while the game is not running.

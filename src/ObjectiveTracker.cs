@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -23,7 +24,6 @@ public class ObjectiveTracker : MonoBehaviour
     InputManager _inputManager;
     bool _listeningToMoves;
     readonly Dictionary<InputManager.MoveType, int> _moves = new Dictionary<InputManager.MoveType, int>();
-    int _allMoves;
 
     void Awake()
     {
@@ -68,20 +68,15 @@ public class ObjectiveTracker : MonoBehaviour
     {
         collectiblesCollected = 0;
         _moves.Clear();
-        _allMoves = 0;
 
         foreach (Collectible collectible in _collectibles)
         {
-            if (collectible)
-            {
-                collectible.Reset();
-            }
+            collectible.Reset();
         }
     }
 
     public void OnCharacterMove(InputManager.MoveType move)
     {
-        _allMoves++;
         int count;
         _moves.TryGetValue(move, out count);
         _moves[move] = count + 1;
@@ -94,7 +89,7 @@ public class ObjectiveTracker : MonoBehaviour
     {
         if (move == InputManager.MoveType.None)
         {
-            return _allMoves;
+            return _moves.Values.Sum();
         }
         int count;
         _moves.TryGetValue(move, out count);

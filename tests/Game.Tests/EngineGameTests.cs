@@ -19,14 +19,7 @@ public class EngineGameTests : System.IDisposable
     static UIPanel Panel()
     {
         UIPanel panel = null;
-        Engine.Build(() =>
-        {
-            group = new GameObject("Panel").AddComponent<CanvasGroup>();
-            group.alpha = 0;
-            panel = group.gameObject.AddComponent<UIPanel>();
-            foreach (var (name, value) in new (string, object)[] { ("_canvasGroup", group), ("_transitionTime", 0.1f) })
-                typeof(UIPanel).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, value);
-        });
+        Engine.Build(() => group = (panel = Scenes.Panel("Panel", null)).GetComponent<CanvasGroup>());
         return panel;
     }
 
@@ -94,7 +87,7 @@ public class EngineGameTests : System.IDisposable
         {
             birds = new GameObject("Birds").AddComponent<BirdJuice>();
             birds.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
-            typeof(BirdJuice).GetField("bird", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(birds, new GameObject("Bird").AddComponent<Animator>());
+            Scenes.Set(birds, "bird", new GameObject("Bird").AddComponent<Animator>());
             player = new GameObject("Player") { tag = "Player" };
             player.AddComponent<BoxCollider2D>();
             player.transform.position = new Vector3(10, 0, 0);

@@ -66,23 +66,6 @@ public class MovementTests
         return go.AddComponent<T>();
     }
 
-    static void Key(KeyCode key)
-    {
-        Input.PressKey(key);
-        Engine.Step(Frame);
-    }
-
-    // A swipe by touch: down, moved by delta over one frame, lifted.
-    static void Swipe(Vector2 delta)
-    {
-        var at = new Vector2(900, 500);
-        foreach (var (phase, position) in new[] { (TouchPhase.Began, at), (TouchPhase.Moved, at + delta), (TouchPhase.Ended, at + delta) })
-        {
-            Input.SetTouches(new Touch { fingerId = 0, position = position, phase = phase });
-            Engine.Step(Frame);
-        }
-    }
-
     // Steps frame by frame, returning the highest y reached.
     float MaxY(float seconds, Action eachFrame = null)
     {
@@ -133,7 +116,7 @@ public class MovementTests
         Assert.InRange(X, 9.4f, 9.5f);
         AssertStandingAt(1);
 
-        Key(KeyCode.LeftArrow);
+        Host.Key(KeyCode.LeftArrow);
         Assert.Equal(InputManager.MoveType.ChangeDirection, controller.LastMove);
         Assert.False(State.IsIdle);
         Engine.Run(1);
@@ -152,7 +135,7 @@ public class MovementTests
         {
             Build();
             Engine.Run(0.5f);
-            Key(KeyCode.UpArrow);
+            Host.Key(KeyCode.UpArrow);
             Assert.Equal(InputManager.MoveType.Jump, controller.LastMove);
             Assert.False(State.Grounded);
             Assert.InRange(MaxY(1.5f), 3.5f, 5);
@@ -169,19 +152,20 @@ public class MovementTests
         var moves = new List<InputManager.MoveType>();
         Engine.Step(Frame);
         player.GetComponent<InputManager>().moveMade.AddListener(moves.Add);
-        Key(KeyCode.UpArrow);
+        Host.Key(KeyCode.UpArrow);
         float single = MaxY(0.3f);
-        Key(KeyCode.W);
+        Host.Key(KeyCode.W);
         float afterDouble = MaxY(0.4f);
         Assert.True(afterDouble > single + 1.5f, single + " then " + afterDouble);
         float velocity = controller.Velocity.y;
-        Key(KeyCode.UpArrow);
+        Host.Key(KeyCode.UpArrow);
         Assert.True(controller.Velocity.y <= velocity, "third jump pushed up");
         Assert.Equal(new[] { InputManager.MoveType.Jump, InputManager.MoveType.DoubleJump }, moves);
         MaxY(2);
         AssertStandingAt(1);
-        Key(KeyCode.UpArrow);   // on the ground again: a jump
-        Assert.Equal(InputManager.MoveType.Jump, moves[^1]);
+        Host.Key(KeyCode.UpArrow);   // landing gives both jumps back
+        Host.Key(KeyCode.W);
+        Assert.Equal(InputManager.MoveType.DoubleJump, moves[^1]);
     }
 
     [Fact]
@@ -194,14 +178,14 @@ public class MovementTests
         float run = X - x0;
 
         x0 = X;
-        Swipe(new Vector2(300, 0));   // fast, along the run: a dash
+        Host.Swipe(Vector2.right, fast: true);   // fast, along the run: a dash
         Assert.Equal(InputManager.MoveType.Dash, controller.LastMove);
         Engine.Run(0.25f);
         Assert.True(X - x0 > 2 * run, "dash " + (X - x0) + " run " + run);
         AssertStandingAt(1);
 
         while (X < 16) Engine.Step(Frame);
-        Key(KeyCode.RightArrow);      // along the run again: a dash, into the wall
+        Host.Key(KeyCode.RightArrow);      // along the run again: a dash, into the wall
         Assert.True(State.Dashing);
         Engine.Run(0.3f);
         Assert.False(State.Dashing);
@@ -215,7 +199,7 @@ public class MovementTests
         Build(0, 4.2f, () => Piece("Upper", 8, 5, 2.75f, 20, 0.5f));
         Engine.Run(0.5f);
         AssertStandingAt(4);
-        Swipe(new Vector2(0, -200));
+        Host.Swipe(Vector2.down);
         Assert.Equal(InputManager.MoveType.Drop, controller.LastMove);
         Engine.Run(1);
         AssertStandingAt(1);
@@ -257,7 +241,7 @@ public class MovementTests
     public void ACloudIsJumpedThroughFromBelowAndLandedOn()
     {
         Build(pieces: () => Piece("Cloud", 10, 6, 2.4f, 18, 0.2f));
-        Key(KeyCode.UpArrow);
+        Host.Key(KeyCode.UpArrow);
         MaxY(1.2f);
         AssertStandingAt(3.5f);
         Engine.Run(0.3f);
@@ -293,7 +277,7 @@ public class MovementTests
         Engine.Run(0.5f);
         Assert.True(X > x + 2);
         AssertStandingAt(4);
-        Key(KeyCode.UpArrow);   // a jump away from the ceiling, toward the floor
+        Host.Key(KeyCode.UpArrow);   // a jump away from the ceiling, toward the floor
         Engine.Run(0.3f);
         Assert.True(Y < 3, "jumped to " + Y);
 
@@ -307,14 +291,8 @@ public class MovementTests
     }
 
     [Fact]
-    public void AnEdgeIsClimbedFromWhereAPlainStepStopsIt()
+    public void AnEdgeOnAStepTooSteepToClimbLetsItClimbUp()
     {
-        Build(pieces: () => Piece("Step", 8, 13, 0.6f, 6, 1.2f));
-        Engine.Run(2);
-        Assert.True(State.IsIdle);
-        Assert.InRange(X, 9.4f, 9.5f);
-
-        Engine.Reset();
         Build(pieces: () =>
         {
             Piece("Step", 8, 13, 0.6f, 6, 1.2f);
@@ -337,7 +315,7 @@ public class MovementTests
 
         player.transform.position = new Vector3(-10, 1, 0);   // carried back to the start, as PlayerVFX does
         controller.HardReset();
-        Key(KeyCode.UpArrow);
+        Host.Key(KeyCode.UpArrow);
         Assert.True(MaxY(1.2f) > 2);
         AssertStandingAt(1);
         Assert.True(X > -8);

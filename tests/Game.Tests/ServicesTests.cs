@@ -45,21 +45,6 @@ public class ServicesTests : System.IDisposable
         ResetServices();
     }
 
-    static T Set<T>(T target, params object[] pairs)
-    {
-        for (int i = 0; i < pairs.Length; i += 2)
-            target.GetType().GetField((string)pairs[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, pairs[i + 1]);
-        return target;
-    }
-
-    static UIPanel Panel(string name)
-    {
-        var group = new GameObject(name).AddComponent<CanvasGroup>();
-        group.alpha = 0;
-        group.interactable = group.blocksRaycasts = false;
-        return Set(group.gameObject.AddComponent<UIPanel>(), "_canvasGroup", group, "_transitionTime", 0.1f);
-    }
-
     static Text NewText(string name) => new GameObject(name).AddComponent<Text>();
 
     static float MasterVolume()
@@ -83,7 +68,7 @@ public class ServicesTests : System.IDisposable
                 for (int l = 0; l < 14; l++) chapters[c].levels[l] = new Level { sceneName = "Phase" + (c + 1) + "_Level_" + (l + 1) };
             }
             // Disabled: its Start shows the in-game UI, which is not built here. Awake still runs.
-            Set(root.AddComponent<LevelManager>(), "chaptoorrss", chapters).enabled = false;
+            Scenes.Set(root.AddComponent<LevelManager>(), "chaptoorrss", chapters).enabled = false;
             root.AddComponent<LifeManager>();
             root.AddComponent<ObjectiveTracker>();
             root.AddComponent<AnalyticsManager>();
@@ -102,7 +87,7 @@ public class ServicesTests : System.IDisposable
             shop.enabled = false;
             var purchaser = new GameObject("Purchaser").AddComponent<Purchaser>();
             purchaser._purchaseUnlimitedHeart = shop;
-            Set(shop, "purchaser", purchaser, "payWall", payWall = Panel("Pay Wall"), "purchasingResultBox", resultBox = Panel("Purchase Result"),
+            Scenes.Set(shop, "purchaser", purchaser, "payWall", payWall = Scenes.Panel("Pay Wall", null), "purchasingResultBox", resultBox = Scenes.Panel("Purchase Result", null),
                 "purchasingResultText", resultText = NewText("Result Text"), "purchasingButtonText", priceText = NewText("Price"));
         });
         Engine.Step(1 / 60f);
@@ -116,8 +101,8 @@ public class ServicesTests : System.IDisposable
         UnityAdsButton ad = null;
         Engine.Build(() =>
         {
-            adPanel = Panel("Show ad UI");
-            ad = Set(adPanel.gameObject.AddComponent<UnityAdsButton>(), "purchasingResultBox", resultBox = Panel("Ad Result"),
+            adPanel = Scenes.Panel("Show ad UI", null);
+            ad = Scenes.Set(adPanel.gameObject.AddComponent<UnityAdsButton>(), "purchasingResultBox", resultBox = Scenes.Panel("Ad Result", null),
                 "purchasingResultText", resultText = NewText("Ad Result Text"));
         });
         Engine.Step(1 / 60f);
@@ -187,7 +172,7 @@ public class ServicesTests : System.IDisposable
         for (int i = 0; i < 3; i++)
         {
             var go = new GameObject("Leaf " + i);
-            leaves[i] = Set(go.AddComponent<Collectible>(), "_boxCollider", go.AddComponent<BoxCollider2D>());
+            leaves[i] = Scenes.Set(go.AddComponent<Collectible>(), "_boxCollider", go.AddComponent<BoxCollider2D>());
         }
         ObjectiveTracker.Instance.OnLevelLoaded();
         leaves[0].GetCollected();
