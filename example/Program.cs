@@ -91,7 +91,7 @@ public static class Host
         Touch(TouchPhase.Ended, Center);
     }
 
-    // A slow swipe (200 px over 8 frames) turns; a fast one (600 px over 3 frames) dashes.
+    // A slow swipe (200 px over 8 frames) or a fast flick (600 px over 3 frames); the game tells them apart by speed.
     public static void Swipe(Vector2 direction, bool fast = false)
     {
         var step = direction * (fast ? 200 : 25);

@@ -100,6 +100,7 @@ public class ManagersTests : IDisposable
     {
         Start();
         Play(0, 9);   // a host level with the real player
+        Engine.Run(3f);   // the clock starts at the tap, not at the load
         Assert.True(GameObject.Find("Tap To Start").GetComponent<Button>().Click());
         Engine.Run(1f);
         Input.PressKey(KeyCode.UpArrow);
@@ -108,10 +109,17 @@ public class ManagersTests : IDisposable
         var (met, shown) = Check(Goal(Objective.Kind.Time, 1));
         Assert.False(met);
         Assert.EndsWith("/1s", shown);
-        Assert.True(Check(Goal(Objective.Kind.Time, 5)).met);
+        Assert.True(Check(Goal(Objective.Kind.Time, 4)).met);
         Assert.Equal((false, "1/0"), Check(Goal(Objective.Kind.Moves, 0)));
         Assert.Equal((true, "1/1"), Check(Goal(Objective.Kind.Moves, 1, InputManager.MoveType.Jump)));
         Assert.Equal((true, "0/0"), Check(Goal(Objective.Kind.Moves, 0, InputManager.MoveType.Dash)));
+
+        Play(0, 10);   // the next level's player is counted too, from zero
+        Assert.True(GameObject.Find("Tap To Start").GetComponent<Button>().Click());
+        Engine.Run(0.5f);
+        Input.PressKey(KeyCode.UpArrow);
+        Engine.Run(0.5f);
+        Assert.Equal((true, "1/1"), Check(Goal(Objective.Kind.Moves, 1)));
     }
 
     [Fact]
@@ -147,6 +155,7 @@ public class ManagersTests : IDisposable
         Scenes.Set(LifeManager.Instance, "_lifeInterval", 60f);
         LifeManager.Instance.LostLife();
         LifeManager.Instance.LostLife();
+        DataManager.LoadLevelData();   // what was saved
         Assert.Equal(8, DataManager.LivesCount);
 
         DataManager.LastLifeAddedTime = DateTime.UtcNow.AddSeconds(-55);
