@@ -150,7 +150,10 @@ public class CharacterController2D_01 : MonoBehaviour
         if (!_state.InverseGravity && !_state.IsswipingDown)
         {
             physics.CalculateRayOrigins();
-            physics.CorrectHorizontalPlacement(deltaMovement);
+            // A slope under the limit is ground, not a wall in front: at its top the trailing rays
+            // meet its rising side, and a push back there would hold the run for good.
+            if (physics.CollisionSlopeAngle == 0 || physics.CollisionSlopeAngle > physics.SlopeLimitAngle)
+                physics.CorrectHorizontalPlacement(deltaMovement);
             if (deltaMovement.y <= 0)
             {
                 physics.CalculateRayOrigins();

@@ -238,6 +238,23 @@ public class MovementTests
     }
 
     [Fact]
+    public void ARampIsClimbedPassedAndDescendedAndTheRunGoesOn()
+    {
+        Build(pieces: () =>
+        {
+            var ramp = new GameObject("Ramp") { layer = 8 };
+            ramp.transform.SetParent(level.transform, false);
+            ramp.transform.position = new Vector3(5, 0, 0);
+            ramp.AddComponent<PolygonCollider2D>().points = new[] { Vector2.zero, new Vector2(8, 0), new Vector2(4, 1.5f) };
+        });
+        bool climbed = false, descended = false;
+        MaxY(4, () => { climbed |= State.IsMovingUpSlope; descended |= State.IsMovingDownSlope; });
+        Assert.True(climbed && descended);
+        Assert.True(X > 16, "stuck at " + X);
+        AssertStandingAt(1);
+    }
+
+    [Fact]
     public void ACloudIsJumpedThroughFromBelowAndLandedOn()
     {
         Build(pieces: () => Piece("Cloud", 10, 6, 2.4f, 18, 0.2f));
