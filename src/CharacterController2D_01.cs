@@ -255,6 +255,9 @@ public class CharacterController2D_01 : MonoBehaviour
     {
         if (!MayMove || _state.IsswipingDown)
             return false;
+        // In the air nothing is dropped through, not even the platform the jump left.
+        if (!_state.Grounded)
+            CharacterPhysics2D.ForgetStandingOnBeforSwipeDown();
         _velocity.y = -SwipeDownSpeed * UpSign;
         _state.SwipeDown_UpdateStates();
         LastMove = InputManager.MoveType.Drop;
@@ -274,19 +277,20 @@ public class CharacterController2D_01 : MonoBehaviour
 
     public bool DashOrChangeDirectionToLeft()
     {
-        return TurnOrDash(-1f);
+        return TurnOrDash(-1f, true);
     }
 
     public bool DashOrChangeDirectionToRight()
     {
-        return TurnOrDash(1f);
+        return TurnOrDash(1f, true);
     }
 
     /// <summary>
     /// A swipe against the running direction turns the character; one along it dashes, once until
-    /// the character is back on the ground or the dash ended there.
+    /// the character is back on the ground or the dash ended there. With dash set (the dash gesture)
+    /// it dashes in its direction, turning first when that is against the run.
     /// </summary>
-    private bool TurnOrDash(float direction)
+    private bool TurnOrDash(float direction, bool dash = false)
     {
         if (!MayMove)
             return false;
@@ -296,7 +300,8 @@ public class CharacterController2D_01 : MonoBehaviour
             Vector3 scale = _transform.localScale;
             _transform.localScale = new Vector3(Mathf.Abs(scale.x) * direction, scale.y, scale.z);
             LastMove = InputManager.MoveType.ChangeDirection;
-            return true;
+            if (!dash || _state.OnTheAirAfterDash)
+                return true;
         }
         if (_state.Dashing || _state.OnTheAirAfterDash)
             return false;

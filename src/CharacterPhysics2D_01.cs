@@ -167,6 +167,11 @@ public class CharacterPhysics2D_01 {
 		SideForwardColliding = _lastSideForwardColliding = StandingOn = _lastStandingOn = null;
 	}
 
+	// A swipe down in the air drops through nothing: it only hastens the landing.
+	public void ForgetStandingOnBeforSwipeDown () {
+		_lastStandingOnBeforSwipeDown = null;
+	}
+
 	/// <summary>
 	/// Moves the character by the amount the supporting platform, or a side-touching platform,
 	/// moved since SetStandingOnAndSideForwardCollidedObjects stored the anchor points. Afterwards

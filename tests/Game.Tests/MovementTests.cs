@@ -194,10 +194,28 @@ public class MovementTests
     }
 
     [Fact]
-    public void ASwipeDownDropsThroughThePlatformToTheOneBelow()
+    public void ASwipeAgainstTheRunTurnsAndAFlickAgainstItTurnsAndDashes()
+    {
+        Build();
+        Engine.Run(0.5f);
+        Host.Key(KeyCode.LeftArrow);   // a swipe
+        Assert.Equal(InputManager.MoveType.ChangeDirection, controller.LastMove);
+        Assert.False(State.Dashing);
+        Engine.Run(0.5f);
+        Host.Swipe(Vector2.right, fast: true);   // the dash gesture
+        Assert.Equal(InputManager.MoveType.Dash, controller.LastMove);
+        Assert.True(State.Dashing && State.NormalizedHorizontalSpeed == 1);
+    }
+
+    [Fact]
+    public void ASwipeDownInTheAirLandsAndOnThePlatformDropsThroughIt()
     {
         Build(0, 4.2f, () => Piece("Upper", 8, 5, 2.75f, 20, 0.5f));
         Engine.Run(0.5f);
+        Host.Key(KeyCode.UpArrow);
+        Engine.Run(0.2f);
+        Host.Key(KeyCode.DownArrow);   // in the air: lands at once, on the platform the jump left
+        Engine.Run(0.1f);
         AssertStandingAt(4);
         Host.Swipe(Vector2.down);
         Assert.Equal(InputManager.MoveType.Drop, controller.LastMove);
