@@ -129,6 +129,8 @@ public static class Host
             object state = player.GetComponent<CharacterController2D_01>().State;
             var flags = state.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(m => m.PropertyType == typeof(bool) && (bool)m.GetValue(state)).Select(m => m.Name);
             where = FormattableString.Invariant($" player=({p.x:0.00},{p.y:0.00}) [{string.Join(",", flags)}]");
+            var camera = Camera.main;
+            where += FormattableString.Invariant($" camera=({camera.transform.position.x:0.00},{camera.transform.position.y:0.00}) size={camera.orthographicSize:0.00}");
         }
         var panels = UnityEngine.Object.FindObjectsOfType<CanvasGroup>().Where(g => !g.GetComponent<Button>() && Shown(g.transform)).Select(g => g.name);
         return $"scene={SceneManager.GetActiveScene().name} state={GameManager.Instance?.gameState} lives={DataManager.LivesCount}"

@@ -140,12 +140,16 @@ public class HostTests : IDisposable
         Assert.NotNull(GameObject.Find("Level 2-1").transform.Find("Pulse"));
     }
 
-    // Starts the level with a tap, ends the tutorial's freeze with another, and runs to the exit.
+    static CharacterState2D_01 Player => Find<CharacterController2D_01>("Player").State;
+
+    // Starts the level with a tap, ends the tutorial's freeze with another, lets go of the grab platform and runs to the exit.
     static bool PlayFirstLevel()
     {
         Host.Tap();
         Assert.True(WaitFor(() => Time.timeScale == 0));
         Host.Tap();
+        Assert.True(WaitFor(() => Player.NormalizedHorizontalSpeed == 0));
+        Host.Key(KeyCode.G);
         return WaitFor(() => Find<CanvasGroup>("Level Finished UI").interactable);
     }
 
@@ -221,16 +225,45 @@ public class HostTests : IDisposable
     }
 
     [Fact]
-    public void TutorialFreezeEndsWithItsSwipe()
+    public void TutorialMovesEachEndTheirFreeze()
     {
-        StartLevel(0, 1);
+        StartLevel(0, 4);   // level 5: a jump, then a double jump in the air
+        var player = GameObject.Find("Player").transform;
         Assert.True(WaitFor(() => Time.timeScale == 0));
-        Assert.NotNull(GameObject.Find("Hint Text"));
-        float y = GameObject.Find("Player").transform.position.y;
+        Assert.NotNull(GameObject.Find("Hint Text 1"));
         Host.Swipe(Vector2.up);
-        Assert.Equal(1, Time.timeScale);
-        Host.Wait(0.2f);
-        Assert.True(GameObject.Find("Player").transform.position.y > y + 0.5f);
+        Assert.True(WaitFor(() => Time.timeScale == 0));
+        Assert.NotNull(GameObject.Find("Hint Text 2"));
+        Assert.True(player.position.y > 3);
+        Host.Swipe(Vector2.up);
+        Assert.True(Player.IsDoubleJumpDone);
+        Assert.True(WaitFor(() => Player.Grounded));
+        Assert.Equal(5.7f, player.position.y, 1);   // on the cloud
+        Assert.Contains(log, m => m.Contains("step21_level05"));
+    }
+
+    [Fact]
+    public void TheRunMeetsEveryLevelPiece()
+    {
+        StartLevel(0, 7);   // level 8: no tutorial, the exit open
+        var player = GameObject.Find("Player").transform;
+        var camera = Camera.main;
+        Assert.True(WaitFor(() => Player.IsMovingUpSlope) && WaitFor(() => Player.IsMovingDownSlope));
+        Assert.True(WaitFor(() => player.position.y > 2.5f && player.position.x < 42));   // the jump pad
+        Assert.True(WaitFor(() => Player.NormalizedHorizontalSpeed == 0));   // thrown by the booster into the grab platform
+        Host.Wait(1);
+        Assert.Equal(6.83f, player.position.y, 2);
+        Assert.Equal(6.5f, camera.orthographicSize);   // zoomed in by the trigger before the ramp
+        Host.Key(KeyCode.G);
+        Assert.True(WaitFor(() => Player.InverseGravity && Player.Grounded));
+        Assert.Equal(4, player.position.y, 2);   // upside down under the ceiling
+        Assert.True(WaitFor(() => !Player.InverseGravity && Player.Grounded));
+        Assert.Equal(2, log.Count(m => m == "change gravity"));
+        Assert.True(WaitFor(() => log.Contains("player enter trigger")));
+        Host.Wait(1.5f);
+        Assert.True(GameObject.Find("Animated Platform").transform.position == new Vector3(70, 2.75f));   // played its clip in place
+        Assert.True(WaitFor(() => Find<CanvasGroup>("Level Finished UI").interactable));
+        Assert.True(camera.transform.position.y > 4);   // the second camera bounds keep the view above the floor
     }
 
     [Fact]
