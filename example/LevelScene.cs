@@ -42,6 +42,7 @@ public static partial class Scenes
         Platform("Edge", root, 9, V(30, 7), Box(2, 1));
         C<PlatformClip>(Platform("Moving Platform", root, 8, V(-20, 5), Box(3, 0.5f)), "offset", V(6, 0));
         C<PlatformRotation>(Platform("Rotating Platform", root, 8, V(60, 14), Box(4, 0.4f)));
+        C<AnimateTiledTexture>(C<MeshRenderer>(C<MeshFilter>(Go("Background", null, V(21, 8, 10)))), "columns", 4, "rows", 2);
 
         // the player, its parts hidden until the start
         var player = Go("Player", null, V(0, 1));

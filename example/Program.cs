@@ -101,9 +101,12 @@ public static class Host
         Touch(TouchPhase.Ended, p);
     }
 
+    // As a pointer: pressed on the button and released (its press feedback grows, then shrinks back), then the click.
     public static bool Click(string name)
     {
         var button = GameObject.Find(name)?.GetComponent<Button>();
+        var feedback = button ? button.GetComponent<UIButton>() : null;
+        if (feedback) { feedback.OnPressed(); feedback.Reset(); }
         return button && button.Click();
     }
 
@@ -130,7 +133,7 @@ public static class Host
             var flags = state.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(m => m.PropertyType == typeof(bool) && (bool)m.GetValue(state)).Select(m => m.Name);
             where = FormattableString.Invariant($" player=({p.x:0.00},{p.y:0.00}) [{string.Join(",", flags)}]");
         }
-        var panels = UnityEngine.Object.FindObjectsOfType<CanvasGroup>().Where(g => !g.GetComponent<Button>() && Shown(g.transform)).Select(g => g.name);
+        var panels = UnityEngine.Object.FindObjectsOfType<CanvasGroup>().Where(g => (g.GetComponent<UIPanel>() || !g.GetComponent<Button>()) && Shown(g.transform)).Select(g => g.name);
         return $"scene={SceneManager.GetActiveScene().name} state={GameManager.Instance?.gameState} lives={DataManager.LivesCount}"
             + (level ? $" chapter={level.currentChapter} level={level.CurrentLevelIndex + 1}" : "") + where + $" panels=[{string.Join(",", panels)}]";
     }

@@ -80,6 +80,8 @@ public class HostTests : IDisposable
         Assert.False(Host.Click("Credits"));   // the intro plays; the first tap skips it
         Host.Tap();
         Assert.True(Host.Click("Menu Settings"));
+        var pressed = Find<RectTransform>("Menu Settings");
+        Assert.True(pressed.localScale.x > 1);   // pressed and released: grows, then shrinks back
         Host.Wait(0.5f);
         Assert.True(Visible("Settings Panel") && !Visible("Start Panel") && !Visible("Credits Panel"));
         Host.Click("Credits");
@@ -90,6 +92,7 @@ public class HostTests : IDisposable
         Host.Click("Credits Back");
         Host.Wait(1);
         Assert.Equal(GameState.MainMenu, State);
+        Assert.Equal(1, pressed.localScale.x);
         Assert.True(Host.Click("Mute"));
         Assert.True(DataManager.muted);
         Assert.Equal("muted", Find<Image>("Mute").sprite.name);
@@ -123,6 +126,7 @@ public class HostTests : IDisposable
         Host.Wait(1);
         Assert.Equal("Phase1_Level_1", Scene);
         Assert.Equal(GameState.Waiting, State);
+        Assert.Equal(new[] { "FMOD: one-shot event:/UI/Level" }, log.Where(m => m.Contains("one-shot")));   // its own sound only
     }
 
     [Fact]
@@ -201,6 +205,7 @@ public class HostTests : IDisposable
         Host.Wait(1);
         Assert.Equal("Level Selection", Scene);
         Assert.Equal(8, DataManager.LivesCount);
+        Assert.Equal(4, log.Count(m => m == "FMOD: one-shot event:/UI/Button"));   // Tap To Start, Resume, Restart, Quit Level
     }
 
     [Fact]
@@ -216,6 +221,7 @@ public class HostTests : IDisposable
         Assert.True(WaitFor(() => DataManager.LivesCount == 0));
         Host.Wait(0.5f);
         Assert.True(Visible("Show ad UI"));   // the last life lost: an ad instead of a reload
+        Assert.Contains("Show ad UI", Host.State());
         Assert.True(Host.Click("Show ad UI"));   // a rewarded ad watched to its end
         Assert.Equal(1, DataManager.LivesCount);
     }
@@ -242,12 +248,46 @@ public class HostTests : IDisposable
         Host.Swipe(Vector2.left);
         Host.Wait(1);
         Assert.Equal(-1800, container.anchoredPosition.x, 0);
+        Assert.Equal(new[] { 100f / 255, 1, 100f / 255, 100f / 255 }, Enumerable.Range(1, 4).Select(c => Find<Image>("Chapter Dot " + c).color.a));
+        Assert.Equal(new[] { false, true, false, false }, Enumerable.Range(1, 4).Select(c => Find<ParticleSystem>("Leaves " + c).emission.enabled));
         Host.Swipe(Vector2.right, fast: true);
         Host.Wait(1);
         Assert.Equal(0, container.anchoredPosition.x, 0);
         Host.Swipe(Vector2.right);   // no chapter before the first
         Host.Wait(1);
         Assert.Equal(0, container.anchoredPosition.x, 0);
+    }
+
+    [Fact]
+    public void FinishingTheLastChapterUnlocksItsSlotAtLevelSelection()
+    {
+        DataManager.LoadLevelData();
+        DataManager.levels = Enumerable.Range(0, 56).Select(i => new LevelSaveData(true) { isCompleted = i < 55, isObjectiveDone = new[] { true, true, true } }).ToList();
+        DataManager.firstTime = false;
+        DataManager.SaveLevelData();
+        Start();
+        Load(() => LevelManager.Instance.LoadLevelFromChapter(3, 13));
+        LevelManager.Instance.LevelCompleted();   // as the exit does
+        Host.Wait(0.5f);
+        Load(() => Host.Click("Chapter End"));
+        Host.Tap();
+        Host.Wait(2);
+        Assert.Equal("Level Selection", Scene);
+        Assert.Equal(1, Find<CanvasGroup>("Lock 5").alpha);
+    }
+
+    [Fact]
+    public void ChapterRingTurnsWithKeysAndSwipes()
+    {
+        Start();
+        var panels = Enumerable.Range(1, 4).Select(c => Find<RectTransform>("Chapter Panel " + c)).ToArray();
+        var at = panels.Select(p => p.position).ToArray();
+        Host.Key(KeyCode.UpArrow);
+        Host.Wait(3);
+        Assert.Equal(new[] { at[3], at[0], at[1], at[2] }, panels.Select(p => p.position));
+        Host.Swipe(Vector2.left);
+        Host.Wait(3);
+        Assert.Equal(at, panels.Select(p => p.position));
     }
 
     [Fact]
