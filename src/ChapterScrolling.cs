@@ -74,12 +74,11 @@ public class ChapterScrolling : MonoBehaviour
     private Coroutine leafCoroutine;
 
     /// <summary>
-    /// Always false as written, so every lock branch below is skipped and the shared overlay always
-    /// fades out.
+    /// A chapter (0-based) is locked while its index is past the last unlocked chapter.
     /// </summary>
     private bool isLocked(int index)
     {
-        return false;
+        return index > LevelManager.Instance.lastUnlockedChapter;
     }
 
     private void Start()

@@ -183,15 +183,8 @@ public class LevelManager : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            // on the main menu
-            if (GameManager.Instance.gameState == GameState.MainMenu)
-            {
-                LifeManager.Instance.LostLife();
-                Instance.LoadLevelSelectionMenu();
-                _inGameUI.HidePauseMenu();
-            }
             // in game
-            else if (GameManager.Instance.gameState == GameState.InGame)
+            if (GameManager.Instance.gameState == GameState.InGame)
             {
                 GameManager.Instance.PauseGame();
                 _inGameUI.ShowPauseMenu();
@@ -204,7 +197,8 @@ public class LevelManager : MonoBehaviour
             // in cut scene should go to level selection menu
             else if (GameManager.Instance.gameState == GameState.Cutscene)
             {
-                Instance.LoadLevelSelectionMenu();
+                if (FindObjectOfType<CutsceneSkip>())
+                    FindObjectOfType<CutsceneSkip>().onCompleted();
                 _inGameUI.HidePauseMenu();
             }
         }

@@ -152,6 +152,7 @@ public class MainMenuUI : MonoBehaviour
     public void ChangeAlpha()
     {
         Debug.Log("ChangeAlpha alpha");
+        GameManager.Instance.gameState = GameState.MainMenu;
         _mainMenuCanvas.interactable = true;
         _mainMenuCanvas.blocksRaycasts = true;
         _creditsCanvas.interactable = false;

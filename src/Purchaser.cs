@@ -7,8 +7,8 @@ public class Purchaser : MonoBehaviour, IStoreListener
 {
     public ChapterScrolling _purchaseUnlimitedHeart;
     bool isRestore = true;
-    static IStoreController m_StoreController;          // The Unity Purchasing system.
-    static IExtensionProvider m_StoreExtensionProvider; // The store-specific Purchasing subsystems.
+    IStoreController m_StoreController;          // The Unity Purchasing system.
+    IExtensionProvider m_StoreExtensionProvider; // The store-specific Purchasing subsystems.
 
 
     public static string chapter_unlock_ProductIDNonConsumable = "com.galledex.linn.chapter_unlock";
@@ -166,6 +166,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
     public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
     {
+        _purchaseUnlimitedHeart.PurchaseFailed();
     }
 
     void UpdateGameDataProductsPriceText()

@@ -62,6 +62,9 @@ public class UnityAdsButton : MonoBehaviour
         if (result == ShowResult.Finished)
         {
             LifeManager.Instance.AddLife();
+            GetComponent<UIPanel>().Hide();
+            if (GameObject.FindGameObjectWithTag("Player"))
+                LevelManager.Instance.ReloadLevel(true);
         }
         else if (result == ShowResult.Skipped)
         {

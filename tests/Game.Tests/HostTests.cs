@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -95,6 +96,22 @@ public class HostTests : IDisposable
         Assert.Equal("muted", Find<Image>("Mute").sprite.name);
         Host.Click("Mute");
         Assert.False(DataManager.muted);
+        Host.Click("Credits");
+        Host.Key(KeyCode.Escape);   // closes the credits; the next one asks to exit
+        Host.Key(KeyCode.Escape);
+        Host.Wait(1);
+        Assert.Contains("Exit Popup", Host.State());
+    }
+
+    [Fact]
+    public void EscapeOnTheMainMenuAsksToExitAndCostsNoLife()
+    {
+        Start();
+        Host.Key(KeyCode.Escape);
+        Host.Wait(1);
+        Assert.Equal(Scenes.First, Scene);
+        Assert.Equal(10, DataManager.LivesCount);
+        Assert.Contains("Exit Popup", Host.State());
     }
 
     [Fact]
@@ -125,19 +142,47 @@ public class HostTests : IDisposable
         Assert.Equal(GameState.Waiting, State);
     }
 
+    // Level selection for a save with chapter 1 finished, its first levels with all three objectives done.
+    static void ChapterOneFinished(int levelsWithObjectives)
+    {
+        DataManager.LoadLevelData();
+        DataManager.levels = Enumerable.Range(0, 56).Select(i => new LevelSaveData(i <= 14) { isCompleted = i < 14 }).ToList();
+        for (int i = 0; i < levelsWithObjectives; i++) DataManager.levels[i].isObjectiveDone = new[] { true, true, true };
+        DataManager.firstTime = false;
+        DataManager.SaveLevelData();
+        Start();
+        Load(() => LevelManager.Instance.LoadLevelSelectionMenu());
+    }
+
     [Fact]
     public void ThePulseMarksTheNextLevelOfAChapterItsObjectivesOpened()
     {
         // Chapter 1 finished with 30 objectives: chapter 2 (20 needed) is open, chapter 3 (48) is not.
-        DataManager.LoadLevelData();
-        DataManager.levels = Enumerable.Range(0, 56).Select(i => new LevelSaveData(i <= 14) { isCompleted = i < 14 }).ToList();
-        for (int i = 0; i < 10; i++) DataManager.levels[i].isObjectiveDone = new[] { true, true, true };
-        DataManager.firstTime = false;
-        DataManager.SaveLevelData();
-        Scenes.Begin();
-        Host.Wait(0.5f);
-        Load(() => LevelManager.Instance.LoadLevelSelectionMenu());
+        ChapterOneFinished(10);
         Assert.NotNull(GameObject.Find("Level 2-1").transform.Find("Pulse"));
+    }
+
+    [Fact]
+    public void AChapterShortOfItsObjectivesStaysLocked()
+    {
+        ChapterOneFinished(6);   // 18 of the 20 objectives chapter 2 needs
+        Assert.Equal("Complete 2 more objectives to unlock this chapter", GameObject.Find("Lock 2").GetComponentInChildren<Text>().text);
+        Host.Swipe(Vector2.left);
+        Host.Wait(1);
+        Assert.False(Host.Click("Level 2-1"));   // the lock overlay in front takes the tap
+    }
+
+    [Fact]
+    public void ASecondVisitToLevelSelectionGetsThePriceAndThePurchaseAnswer()
+    {
+        Start(returning: true);
+        Load(() => LevelManager.Instance.LoadLevelSelectionMenu());
+        Load(() => LevelManager.Instance.LoadLevelSelectionMenu());
+        Assert.Equal(StandInStore.Price, Find<Text>("Price").text);
+        Host.Click("Unlock All Chapters");
+        Host.Click("Buy");
+        Host.Wait(1);
+        Assert.True(Visible("Purchase Result"));
     }
 
     // Starts the level with a tap, ends the tutorial's freeze with another, and runs to the exit.
@@ -204,7 +249,7 @@ public class HostTests : IDisposable
     }
 
     [Fact]
-    public void DeathsTakeLivesUntilTheAdPanel()
+    public void DeathsTakeLivesUntilTheAdPanelWhoseAdRestartsTheRun()
     {
         StartLevel(0, 7);
         DataManager.LivesCount = 2;
@@ -216,7 +261,9 @@ public class HostTests : IDisposable
         Assert.True(WaitFor(() => DataManager.LivesCount == 0));
         Host.Wait(0.5f);
         Assert.True(Visible("Show ad UI"));   // the last life lost: an ad instead of a reload
-        Assert.True(Host.Click("Show ad UI"));   // a rewarded ad watched to its end
+        Assert.True(Host.Click("Show ad UI"));   // a rewarded ad watched to its end: the run restarts with its life
+        Assert.True(WaitFor(() => GameObject.Find("Player").transform.position.x > 1));
+        Assert.False(Visible("Show ad UI"));
         Assert.Equal(1, DataManager.LivesCount);
     }
 
@@ -261,6 +308,17 @@ public class HostTests : IDisposable
         Host.Tap();
         Host.Wait(1);
         Assert.Equal("Level Selection", Scene);
+    }
+
+    [Fact]
+    public void EscapeInAChapterEndEndsItAndItsMusic()
+    {
+        Start();
+        Load(() => LevelManager.Instance.LoadChapterEnd(0));
+        Host.Key(KeyCode.Escape);
+        Host.Wait(1);
+        Assert.Equal("Level Selection", Scene);
+        Assert.Contains("FMOD: stop event:/Ambient/StoryEndScene (ALLOWFADEOUT)", log);
     }
 
     [Fact]

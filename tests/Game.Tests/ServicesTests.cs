@@ -1,6 +1,5 @@
 // The game's joins with the service stand-ins (audio, store, analytics, ads), through its own classes.
 using System.IO;
-using System.Reflection;
 using FMODUnity;
 using GameAnalyticsSDK.Wrapper;
 using UnityEngine;
@@ -27,15 +26,13 @@ public class ServicesTests : System.IDisposable
         Directory.Delete(Application.persistentDataPath, true);
     }
 
-    // A new process: the services as it finds them, and no store controller kept in Purchaser's statics.
+    // A new process: the services as it finds them.
     static void ResetServices()
     {
         RuntimeManager.ResetStandIn();
         GA_Wrapper.ResetStandIn();
         StandInStore.ResetStandIn();
         StandInAds.ResetStandIn();
-        foreach (string name in new[] { "m_StoreController", "m_StoreExtensionProvider" })
-            typeof(Purchaser).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
 
     // The game is closed and started again on the same device; the save files stay.
@@ -127,7 +124,7 @@ public class ServicesTests : System.IDisposable
     }
 
     [Fact]
-    public void APurchaseTheStoreDoesNotConfirmUnlocksNothing()
+    public void APurchaseTheStoreDoesNotConfirmUnlocksNothingAndSaysSo()
     {
         var gm = Root();
         var shop = Shop();
@@ -136,9 +133,9 @@ public class ServicesTests : System.IDisposable
         shop.Purchase();
         Engine.Run(1);
         Assert.False(gm.fullGame);
-        Assert.True(payWall.isVisible);
-        Assert.False(resultBox.isVisible);
-        Assert.Equal("", resultText.text ?? "");
+        Assert.False(payWall.isVisible);
+        Assert.True(resultBox.isVisible);
+        Assert.Contains("Something went wrong.", resultText.text);
         Assert.DoesNotContain("Design Purchaesd", GA_Wrapper.SentEvents);
 
         Restart();

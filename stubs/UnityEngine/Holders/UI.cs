@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine, UnityEngine.UI): Canvas, CanvasGroup, Font and the UI components Image, Text, Button. Nothing is drawn. Not the real engine.
+using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -51,17 +52,31 @@ namespace UnityEngine.UI
 
         /// <summary>
         /// Stand-in for a tap on the button. As on a device, a button that is disabled, on an inactive object,
-        /// not interactable or under a non-interactable CanvasGroup takes no tap: nothing happens and false is
-        /// returned. Otherwise the button's object becomes EventSystem.current's selection (if there is one),
-        /// then onClick is invoked and true returned.
+        /// not interactable, under a non-interactable CanvasGroup or covered by one drawn in front takes no tap:
+        /// nothing happens and false is returned. Otherwise the button's object becomes EventSystem.current's
+        /// selection (if there is one), then onClick is invoked and true returned.
         /// </summary>
         public bool Click()
         {
-            if (!this || !isActiveAndEnabled || !IsInteractable()) return false;
+            if (!this || !isActiveAndEnabled || !IsInteractable() || Covered()) return false;
             var es = EventSystem.current;
             if (es) es.SetSelectedGameObject(gameObject);
             onClick.Invoke();
             return true;
+        }
+
+        /// <summary>
+        /// As the engine's raycast: a shown CanvasGroup that blocks raycasts on a later sibling of the button or of
+        /// a parent within its Canvas is drawn in front and takes the tap. A group on another button is that button's.
+        /// </summary>
+        bool Covered()
+        {
+            var canvas = GetComponentInParent<Canvas>();
+            for (var t = transform; canvas && t != canvas.transform; t = t.parent)
+                foreach (var s in t.parent.children.Skip(t.parent.children.IndexOf(t) + 1))
+                    if (s.GetComponent<CanvasGroup>() is CanvasGroup g && g.isActiveAndEnabled && g.blocksRaycasts && g.alpha > 0
+                        && !s.GetComponent<Selectable>()) return true;
+            return false;
         }
     }
 }
