@@ -54,6 +54,7 @@ public static partial class Scenes
         paddling.behaviours.Add(ScriptableObject.CreateInstance<PaddlingStateScript>());
         paddling.behaviours.Add(Set(ScriptableObject.CreateInstance<PaddlingClip>(), "parameter", "Move",
             "from", V(70 - 295, 2.75f + 70), "move", V(0, 1.5f)));
+        C<AnimateTiledTexture>(C<MeshRenderer>(C<MeshFilter>(Go("Background", null, V(21, 8, 10)))), "columns", 4, "rows", 2);
 
         // the player, its parts hidden until the start
         var player = Go("Player", null, V(0, 1));

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -80,6 +81,8 @@ public class HostTests : IDisposable
         Assert.False(Host.Click("Credits"));   // the intro plays; the first tap skips it
         Host.Tap();
         Assert.True(Host.Click("Menu Settings"));
+        var pressed = Find<RectTransform>("Menu Settings");
+        Assert.True(pressed.localScale.x > 1);   // pressed and released: grows, then shrinks back
         Host.Wait(0.5f);
         Assert.True(Visible("Settings Panel") && !Visible("Start Panel") && !Visible("Credits Panel"));
         Host.Click("Credits");
@@ -90,11 +93,28 @@ public class HostTests : IDisposable
         Host.Click("Credits Back");
         Host.Wait(1);
         Assert.Equal(GameState.MainMenu, State);
+        Assert.Equal(1, pressed.localScale.x);
         Assert.True(Host.Click("Mute"));
         Assert.True(DataManager.muted);
         Assert.Equal("muted", Find<Image>("Mute").sprite.name);
         Host.Click("Mute");
         Assert.False(DataManager.muted);
+        Host.Click("Credits");
+        Host.Key(KeyCode.Escape);   // closes the credits; the next one asks to exit
+        Host.Key(KeyCode.Escape);
+        Host.Wait(1);
+        Assert.Contains("Exit Popup", Host.State());
+    }
+
+    [Fact]
+    public void EscapeOnTheMainMenuAsksToExitAndCostsNoLife()
+    {
+        Start();
+        Host.Key(KeyCode.Escape);
+        Host.Wait(1);
+        Assert.Equal(Scenes.First, Scene);
+        Assert.Equal(10, DataManager.LivesCount);
+        Assert.Contains("Exit Popup", Host.State());
     }
 
     [Fact]
@@ -123,21 +143,50 @@ public class HostTests : IDisposable
         Host.Wait(1);
         Assert.Equal("Phase1_Level_1", Scene);
         Assert.Equal(GameState.Waiting, State);
+        Assert.Equal(new[] { "FMOD: one-shot event:/UI/Level" }, log.Where(m => m.Contains("one-shot")));   // its own sound only
+    }
+
+    // Level selection for a save with chapter 1 finished, its first levels with all three objectives done.
+    static void ChapterOneFinished(int levelsWithObjectives)
+    {
+        DataManager.LoadLevelData();
+        DataManager.levels = Enumerable.Range(0, 56).Select(i => new LevelSaveData(i <= 14) { isCompleted = i < 14 }).ToList();
+        for (int i = 0; i < levelsWithObjectives; i++) DataManager.levels[i].isObjectiveDone = new[] { true, true, true };
+        DataManager.firstTime = false;
+        DataManager.SaveLevelData();
+        Start();
+        Load(() => LevelManager.Instance.LoadLevelSelectionMenu());
     }
 
     [Fact]
     public void ThePulseMarksTheNextLevelOfAChapterItsObjectivesOpened()
     {
         // Chapter 1 finished with 30 objectives: chapter 2 (20 needed) is open, chapter 3 (48) is not.
-        DataManager.LoadLevelData();
-        DataManager.levels = Enumerable.Range(0, 56).Select(i => new LevelSaveData(i <= 14) { isCompleted = i < 14 }).ToList();
-        for (int i = 0; i < 10; i++) DataManager.levels[i].isObjectiveDone = new[] { true, true, true };
-        DataManager.firstTime = false;
-        DataManager.SaveLevelData();
-        Scenes.Begin();
-        Host.Wait(0.5f);
-        Load(() => LevelManager.Instance.LoadLevelSelectionMenu());
+        ChapterOneFinished(10);
         Assert.NotNull(GameObject.Find("Level 2-1").transform.Find("Pulse"));
+    }
+
+    [Fact]
+    public void AChapterShortOfItsObjectivesStaysLocked()
+    {
+        ChapterOneFinished(6);   // 18 of the 20 objectives chapter 2 needs
+        Assert.Equal("Complete 2 more objectives to unlock this chapter", GameObject.Find("Lock 2").GetComponentInChildren<Text>().text);
+        Host.Swipe(Vector2.left);
+        Host.Wait(1);
+        Assert.False(Host.Click("Level 2-1"));   // the lock overlay in front takes the tap
+    }
+
+    [Fact]
+    public void ASecondVisitToLevelSelectionGetsThePriceAndThePurchaseAnswer()
+    {
+        Start(returning: true);
+        Load(() => LevelManager.Instance.LoadLevelSelectionMenu());
+        Load(() => LevelManager.Instance.LoadLevelSelectionMenu());
+        Assert.Equal(StandInStore.Price, Find<Text>("Price").text);
+        Host.Click("Unlock All Chapters");
+        Host.Click("Buy");
+        Host.Wait(1);
+        Assert.True(Visible("Purchase Result"));
     }
 
     static CharacterState2D_01 Player => Find<CharacterController2D_01>("Player").State;
@@ -205,10 +254,11 @@ public class HostTests : IDisposable
         Host.Wait(1);
         Assert.Equal("Level Selection", Scene);
         Assert.Equal(8, DataManager.LivesCount);
+        Assert.Equal(4, log.Count(m => m == "FMOD: one-shot event:/UI/Button"));   // Tap To Start, Resume, Restart, Quit Level
     }
 
     [Fact]
-    public void DeathsTakeLivesUntilTheAdPanel()
+    public void DeathsTakeLivesUntilTheAdPanelWhoseAdRestartsTheRun()
     {
         StartLevel(0, 7);
         DataManager.LivesCount = 2;
@@ -220,7 +270,10 @@ public class HostTests : IDisposable
         Assert.True(WaitFor(() => DataManager.LivesCount == 0));
         Host.Wait(0.5f);
         Assert.True(Visible("Show ad UI"));   // the last life lost: an ad instead of a reload
-        Assert.True(Host.Click("Show ad UI"));   // a rewarded ad watched to its end
+        Assert.Contains("Show ad UI", Host.State());
+        Assert.True(Host.Click("Show ad UI"));   // a rewarded ad watched to its end: the run restarts with its life
+        Assert.True(WaitFor(() => GameObject.Find("Player").transform.position.x > 1));
+        Assert.False(Visible("Show ad UI"));
         Assert.Equal(1, DataManager.LivesCount);
     }
 
@@ -275,12 +328,46 @@ public class HostTests : IDisposable
         Host.Swipe(Vector2.left);
         Host.Wait(1);
         Assert.Equal(-1800, container.anchoredPosition.x, 0);
+        Assert.Equal(new[] { 100f / 255, 1, 100f / 255, 100f / 255 }, Enumerable.Range(1, 4).Select(c => Find<Image>("Chapter Dot " + c).color.a));
+        Assert.Equal(new[] { false, true, false, false }, Enumerable.Range(1, 4).Select(c => Find<ParticleSystem>("Leaves " + c).emission.enabled));
         Host.Swipe(Vector2.right, fast: true);
         Host.Wait(1);
         Assert.Equal(0, container.anchoredPosition.x, 0);
         Host.Swipe(Vector2.right);   // no chapter before the first
         Host.Wait(1);
         Assert.Equal(0, container.anchoredPosition.x, 0);
+    }
+
+    [Fact]
+    public void FinishingTheLastChapterUnlocksItsSlotAtLevelSelection()
+    {
+        DataManager.LoadLevelData();
+        DataManager.levels = Enumerable.Range(0, 56).Select(i => new LevelSaveData(true) { isCompleted = i < 55, isObjectiveDone = new[] { true, true, true } }).ToList();
+        DataManager.firstTime = false;
+        DataManager.SaveLevelData();
+        Start();
+        Load(() => LevelManager.Instance.LoadLevelFromChapter(3, 13));
+        LevelManager.Instance.LevelCompleted();   // as the exit does
+        Host.Wait(0.5f);
+        Load(() => Host.Click("Chapter End"));
+        Host.Tap();
+        Host.Wait(2);
+        Assert.Equal("Level Selection", Scene);
+        Assert.Equal(1, Find<CanvasGroup>("Lock 5").alpha);
+    }
+
+    [Fact]
+    public void ChapterRingTurnsWithKeysAndSwipes()
+    {
+        Start();
+        var panels = Enumerable.Range(1, 4).Select(c => Find<RectTransform>("Chapter Panel " + c)).ToArray();
+        var at = panels.Select(p => p.position).ToArray();
+        Host.Key(KeyCode.UpArrow);
+        Host.Wait(3);
+        Assert.Equal(new[] { at[3], at[0], at[1], at[2] }, panels.Select(p => p.position));
+        Host.Swipe(Vector2.left);
+        Host.Wait(3);
+        Assert.Equal(at, panels.Select(p => p.position));
     }
 
     [Fact]
@@ -294,6 +381,17 @@ public class HostTests : IDisposable
         Host.Tap();
         Host.Wait(1);
         Assert.Equal("Level Selection", Scene);
+    }
+
+    [Fact]
+    public void EscapeInAChapterEndEndsItAndItsMusic()
+    {
+        Start();
+        Load(() => LevelManager.Instance.LoadChapterEnd(0));
+        Host.Key(KeyCode.Escape);
+        Host.Wait(1);
+        Assert.Equal("Level Selection", Scene);
+        Assert.Contains("FMOD: stop event:/Ambient/StoryEndScene (ALLOWFADEOUT)", log);
     }
 
     [Fact]
