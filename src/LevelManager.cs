@@ -197,8 +197,9 @@ public class LevelManager : MonoBehaviour
             // in cut scene should go to level selection menu
             else if (GameManager.Instance.gameState == GameState.Cutscene)
             {
-                if (FindObjectOfType<CutsceneSkip>())
-                    FindObjectOfType<CutsceneSkip>().onCompleted();
+                CutsceneSkip skip = FindObjectOfType<CutsceneSkip>();
+                if (skip)
+                    skip.onCompleted();
                 _inGameUI.HidePauseMenu();
             }
         }

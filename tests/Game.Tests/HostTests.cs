@@ -30,16 +30,19 @@ public class HostTests : IDisposable
     static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
     static bool Visible(string panel) => Find<UIPanel>(panel).isVisible;
 
+    // A returning player's save: each of the 56 levels as given, the story seen.
+    static void Save(Func<int, LevelSaveData> level)
+    {
+        DataManager.LoadLevelData();
+        DataManager.levels = Enumerable.Range(0, 56).Select(level).ToList();
+        DataManager.firstTime = false;
+        DataManager.SaveLevelData();
+    }
+
     // Starts the game; a returning player's save has level 1 open and the story seen.
     static void Start(bool returning = false)
     {
-        if (returning)
-        {
-            DataManager.LoadLevelData();
-            DataManager.levels = Enumerable.Range(0, 56).Select(i => new LevelSaveData(i == 0)).ToList();
-            DataManager.firstTime = false;
-            DataManager.SaveLevelData();
-        }
+        if (returning) Save(i => new LevelSaveData(i == 0));
         Scenes.Begin();
         Host.Wait(0.5f);
     }
@@ -149,11 +152,7 @@ public class HostTests : IDisposable
     // Level selection for a save with chapter 1 finished, its first levels with all three objectives done.
     static void ChapterOneFinished(int levelsWithObjectives)
     {
-        DataManager.LoadLevelData();
-        DataManager.levels = Enumerable.Range(0, 56).Select(i => new LevelSaveData(i <= 14) { isCompleted = i < 14 }).ToList();
-        for (int i = 0; i < levelsWithObjectives; i++) DataManager.levels[i].isObjectiveDone = new[] { true, true, true };
-        DataManager.firstTime = false;
-        DataManager.SaveLevelData();
+        Save(i => new LevelSaveData(i <= 14) { isCompleted = i < 14, isObjectiveDone = Enumerable.Repeat(i < levelsWithObjectives, 3).ToArray() });
         Start();
         Load(() => LevelManager.Instance.LoadLevelSelectionMenu());
     }
@@ -341,10 +340,7 @@ public class HostTests : IDisposable
     [Fact]
     public void FinishingTheLastChapterUnlocksItsSlotAtLevelSelection()
     {
-        DataManager.LoadLevelData();
-        DataManager.levels = Enumerable.Range(0, 56).Select(i => new LevelSaveData(true) { isCompleted = i < 55, isObjectiveDone = new[] { true, true, true } }).ToList();
-        DataManager.firstTime = false;
-        DataManager.SaveLevelData();
+        Save(i => new LevelSaveData(true) { isCompleted = i < 55, isObjectiveDone = new[] { true, true, true } });
         Start();
         Load(() => LevelManager.Instance.LoadLevelFromChapter(3, 13));
         LevelManager.Instance.LevelCompleted();   // as the exit does
