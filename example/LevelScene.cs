@@ -142,7 +142,8 @@ public static partial class Scenes
         }
         C<JumpPlatform>(Trigger("Jump Pad", V(38, 0.25f), 2, 0.5f));
         C<Booster>(Trigger("Booster", V(43, 0.5f), 1, 1), "_forceOfBooster", 20f);
-        C<GrabbablePlatform>(Trigger("Grab Platform", V(45.5f, 8), 2, 0.5f));
+        // Phase2_Level_1 keeps the player's input off, so its run has no grab platform to let go of
+        if (LevelScene(chapter, level) != "Phase2_Level_1") C<GrabbablePlatform>(Trigger("Grab Platform", V(45.5f, 8), 2, 0.5f));
         C<ChangeGravityField>(Trigger("Gravity Field", V(50, 1), 1, 2));
         C<ChangeGravityField>(Trigger("Gravity Field 2", V(58, 4), 1, 2));
         C<TriggerForAnimation>(Trigger("Animation Trigger", V(-8, -1.75f), 1, 1, animated), "AnimationMustRunOnEnter", paddling.clips[0],

@@ -76,11 +76,11 @@ public class Key : MonoBehaviour
                     // Only one light fade may run at a time, since each one drives the same scale.
                     if (_lightCoroutine != null) StopCoroutine(_lightCoroutine);
                     _lightCoroutine = StartCoroutine(LightFadeIn());
+                    _boxCollider.enabled = true;
                 }
 
                 _moving = false;
 
-                _boxCollider.enabled = true;
                 _trail.enabled = false;
 
                 transform.localPosition = _stands[_currentStand].localPosition;
@@ -120,7 +120,7 @@ public class Key : MonoBehaviour
             _startPosition = transform.localPosition;
             _startRotation = transform.localRotation;
 
-            // Prevents collection mid-flight; LateUpdate re-enables the collider on arrival.
+            // Prevents collection mid-flight; LateUpdate re-enables the collider on arrival at any stand but the last.
             _boxCollider.enabled = false;
 
             // Clear first so the trail does not streak from the key's previous position.

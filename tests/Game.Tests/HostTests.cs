@@ -142,8 +142,12 @@ public class HostTests : IDisposable
         Assert.False(Host.Click("Level 1-2"));
         Host.Wait(1);
         Assert.Equal("Level Selection", Scene);
+        var button = Find<RectTransform>("Level 1-1");
+        float peak = 0;
         Assert.True(Host.Click("Level 1-1"));
-        Host.Wait(1);
+        Assert.True(WaitFor(() => (peak = Math.Max(peak, button.localScale.x)) > 0 && Scene != "Level Selection"));
+        Assert.True(peak > 1.35f);   // MenuLevels' pulse grows the button toward 1.5 before the level loads
+        Host.Wait(0.5f);
         Assert.Equal("Phase1_Level_1", Scene);
         Assert.Equal(GameState.Waiting, State);
         Assert.Equal(new[] { "FMOD: one-shot event:/UI/Level" }, log.Where(m => m.Contains("one-shot")));   // its own sound only
@@ -155,6 +159,17 @@ public class HostTests : IDisposable
         Save(i => new LevelSaveData(i <= 14) { isCompleted = i < 14, isObjectiveDone = Enumerable.Repeat(i < levelsWithObjectives, 3).ToArray() });
         Start();
         Load(() => LevelManager.Instance.LoadLevelSelectionMenu());
+    }
+
+    [Fact]
+    public void LevelTwoOneRunsFromItsCutsceneToItsExitWithNoInput()
+    {
+        ChapterOneFinished(10);
+        Host.Swipe(Vector2.left);   // to chapter 2's page
+        Host.Wait(1);
+        Assert.True(Host.Click("Level 2-1"));
+        Assert.True(WaitFor(() => Scene == "Phase2_Level_1" && Find<CanvasGroup>("Level Finished UI").interactable, 30));
+        Assert.Contains(log, m => m.Contains("Progression Complete:Chapter 1:Level 0"));
     }
 
     [Fact]
@@ -170,6 +185,7 @@ public class HostTests : IDisposable
     {
         ChapterOneFinished(6);   // 18 of the 20 objectives chapter 2 needs
         Assert.Equal("Complete 2 more objectives to unlock this chapter", GameObject.Find("Lock 2").GetComponentInChildren<Text>().text);
+        Assert.False(Host.Click("Level 2-1"));   // off the screen while chapter 1's page is in view
         Host.Swipe(Vector2.left);
         Host.Wait(1);
         Assert.False(Host.Click("Level 2-1"));   // the lock overlay in front takes the tap

@@ -204,6 +204,7 @@ public class ManagersTests : IDisposable
         key.GetCollected();
         Engine.Run(0.5f);
         Assert.True(exit.enabled);
+        Assert.False(key.GetComponent<BoxCollider2D>().enabled);   // hidden at its last stand, it takes no touch again
         Assert.True(DataManager.levels[1].isCompleted);   // the player standing in the exit finished the level
 
         LevelManager.Instance.ReloadLevel(false);

@@ -52,13 +52,13 @@ namespace UnityEngine.UI
 
         /// <summary>
         /// Stand-in for a tap on the button. As on a device, a button that is disabled, on an inactive object,
-        /// not interactable, under a non-interactable CanvasGroup or covered by one drawn in front takes no tap:
+        /// not interactable, under a non-interactable CanvasGroup, covered by one drawn in front or off the screen takes no tap:
         /// nothing happens and false is returned. Otherwise the button's object becomes EventSystem.current's
         /// selection (if there is one), then onClick is invoked and true returned.
         /// </summary>
         public bool Click()
         {
-            if (!this || !isActiveAndEnabled || !IsInteractable() || Covered()) return false;
+            if (!this || !isActiveAndEnabled || !IsInteractable() || Covered() || OffScreen()) return false;
             var es = EventSystem.current;
             if (es) es.SetSelectedGameObject(gameObject);
             onClick.Invoke();
@@ -77,6 +77,18 @@ namespace UnityEngine.UI
                     if (s.GetComponent<CanvasGroup>() is CanvasGroup g && g.isActiveAndEnabled && g.blocksRaycasts && g.alpha > 0
                         && !s.GetComponent<Selectable>()) return true;
             return false;
+        }
+
+        /// <summary>
+        /// Where the button is: its anchored position and its parents' up to its Canvas, from the screen's centre
+        /// (a canvas unit a pixel). A button that a layout or pager has moved past the screen's edge can't be touched.
+        /// </summary>
+        bool OffScreen()
+        {
+            var at = Vector2.zero;
+            for (var t = transform; t && !t.GetComponent<Canvas>(); t = t.parent)
+                if (t is RectTransform r) at += r.anchoredPosition;
+            return Mathf.Abs(at.x) > Screen.width / 2f || Mathf.Abs(at.y) > Screen.height / 2f;
         }
     }
 }
