@@ -48,9 +48,12 @@ public class AnalyticsManager : MonoBehaviour
         }
 
         GameAnalytics.NewDesignEvent("Collectible collected in Chapter" + currentChapter + " : Level" + currentLevelIndex, GaInstance.collectiblesCollected);
-        GameAnalytics.NewDesignEvent("Chapter " + currentChapter + "_Level " + currentLevelIndex + " : " + objectives[0].GaDescription, done[0] ? 1 : 0);
-        GameAnalytics.NewDesignEvent("Chapter " + currentChapter + "_Level " + currentLevelIndex + " : " + objectives[1].GaDescription, done[1] ? 1 : 0);
-        GameAnalytics.NewDesignEvent("Chapter " + currentChapter + "_Level " + currentLevelIndex + " : " + objectives[2].GaDescription, done[2] ? 1 : 0);
+        if (objectives[0] != null)
+            GameAnalytics.NewDesignEvent("Chapter " + currentChapter + "_Level " + currentLevelIndex + " : " + objectives[0].GaDescription, done[0] ? 1 : 0);
+        if (objectives[1] != null)
+            GameAnalytics.NewDesignEvent("Chapter " + currentChapter + "_Level " + currentLevelIndex + " : " + objectives[1].GaDescription, done[1] ? 1 : 0);
+        if (objectives[2] != null)
+            GameAnalytics.NewDesignEvent("Chapter " + currentChapter + "_Level " + currentLevelIndex + " : " + objectives[2].GaDescription, done[2] ? 1 : 0);
 
         for (int i = 0; i < 3; i++)
         {

@@ -233,7 +233,7 @@ public class ChapterScrolling : MonoBehaviour
                             _chapterBackgrounds[j].color = new Color(1, 1, 1, Mathf.Clamp01(1 - Mathf.Abs(_container.anchoredPosition.x + (j * CHAPTER_WIDTH)) / CHAPTER_WIDTH));
                     }
 
-                    if (_touch.phase == TouchPhase.Ended)
+                    if (_touch.phase == TouchPhase.Ended || _touch.phase == TouchPhase.Canceled)
                     {
                         _canvasGroup.interactable = true;
                         float diff = ((_touch.position.x - _touchStartPos) / Screen.width) * 1920;

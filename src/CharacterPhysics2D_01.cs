@@ -289,7 +289,7 @@ public class CharacterPhysics2D_01 {
 					// Only very fast dashes, more than 13 units in a frame after scaling by
 					// deltaTime, are snapped to the wall. Slower dashes keep their x.
 					if (Mathf.Abs (deltaMovement.x * Time.deltaTime) > 13) {
-						deltaMovement.x = Mathf.Sign (deltaMovement.x) * raycast.distance - _skinWidth;
+						deltaMovement.x = Mathf.Sign (deltaMovement.x) * (raycast.distance - _skinWidth);
 					}
 					// A small downward nudge is applied so a stopped dash settles onto the ground
 					// on the next check.
@@ -362,7 +362,7 @@ public class CharacterPhysics2D_01 {
 			if (State.Dashing && raycast) {
 				State.StopDashing_UpdateStates ();
 				if (Mathf.Abs (deltaMovement.x * Time.deltaTime) > 13) {
-					deltaMovement.x = Mathf.Sign (deltaMovement.x) * raycast.distance - _skinWidth;
+					deltaMovement.x = Mathf.Sign (deltaMovement.x) * (raycast.distance - _skinWidth);
 				}
 				deltaMovement.y = -50f * Time.deltaTime * Time.deltaTime;
 			}
@@ -574,7 +574,7 @@ public class CharacterPhysics2D_01 {
 						StandingOn = raycast.collider.gameObject;
 						_lastStandingOnBeforSwipeDown = raycast.collider.gameObject;
 					} else if (angle != 0) {
-						if (State.Grounded || raycast.distance - _skinWidth <= deltaMovement.y) {
+						if (State.Grounded || raycast.distance - _skinWidth <= Mathf.Abs (deltaMovement.y)) {
 							deltaMovement.x = Mathf.Lerp (deltaMovement.x, deltaMovement.x * RollingOnDecsendSlopeMutiplayer, Time.deltaTime * 30);
 							deltaMovement.y -= Mathf.Abs (deltaMovement.x) * Mathf.Tan (angle * Mathf.Deg2Rad);
 							Debug.Log(deltaMovement.x + " y " + deltaMovement.y);
@@ -921,7 +921,7 @@ public class CharacterPhysics2D_01 {
 				// push needed to clear it.
 				fraction = distance - raycastToMove.distance;
 
-				if ((DirectionOfMovement * fraction / Vector3.Magnitude (DirectionOfMovement)).magnitude == float.NaN) {
+				if (float.IsNaN ((DirectionOfMovement * fraction / Vector3.Magnitude (DirectionOfMovement)).magnitude)) {
 					Debug.Break ();
 					Debug.Log ("float.NaN");
 				}
@@ -1109,7 +1109,7 @@ public class CharacterPhysics2D_01 {
 				raycastTop, TopRightWithoutskinWidth, Vector2.left, _widthWithoutThinSkin);
 		}
 		else {
-			if (DirectionOfMovement.magnitude == float.NaN) {
+			if (float.IsNaN (DirectionOfMovement.magnitude)) {
 				Debug.Break ();
 				Debug.Log ("float.NaN");
 			}
@@ -1196,7 +1196,7 @@ public class CharacterPhysics2D_01 {
 		// motion is applied instead.
 		if (raycast && angle < 90) {
 			float fraction = distance - raycast.distance;
-			if ((normal * fraction / Vector3.Magnitude (normal)).magnitude == float.NaN) {
+			if (float.IsNaN ((normal * fraction / Vector3.Magnitude (normal)).magnitude)) {
 				Debug.Log ("float.NaN");
 				Debug.Break ();
 			}

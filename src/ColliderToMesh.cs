@@ -19,7 +19,7 @@ public class ColliderToMesh : MonoBehaviour
         int pointCount = 0;
         // The vertices and the triangulator both come from pc2.points, so the triangle indices
         // match the vertex order.
-        pointCount = pc2.GetTotalPointCount();
+        pointCount = pc2.points.Length;
 
         MeshFilter mf = GetComponent<MeshFilter>();
         Mesh mesh = new Mesh();

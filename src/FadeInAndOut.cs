@@ -36,10 +36,10 @@ public class FadeInAndOut : MonoBehaviour
             else
             {
 
-                // Switches the target between 0 and 1 after each pass.
+                // Snaps to the target reached, then switches the target between 0 and 1.
+                sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, _targetAlpha);
                 _targetAlpha = Mathf.Abs(_targetAlpha - 1);
                 _diff = Mathf.Abs(sprite.color.a - _targetAlpha);
             }
-            sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, _targetAlpha);
     }
 }

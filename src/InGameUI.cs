@@ -92,10 +92,12 @@ public class InGameUI : MonoBehaviour
 
         LevelSaveData levelData = LevelManager.Instance.GetCurrentLevelData();
 
-        // Each level is assumed to have at least three objectives with matching done flags.
+        // Each level has three done flags; an empty objective slot leaves its text and icon as they are.
         for (int i = 0; i < 3; i++)
         {
             _pauseMenuObjectives[i].sprite = levelData.isObjectiveDone[i] ? _objectiveOnSprite : _objectiveOffSprite;
+            if (LevelManager.Instance.currentLevel.objectives[i] == null)
+                continue;
             _pauseMenuObjectives[i].GetComponentInChildren<Text>().text = LevelManager.Instance.currentLevel.objectives[i].description;
 
             _pauseMenuObjectiveIcons[i].sprite = LevelManager.Instance.currentLevel.objectives[i].icon;

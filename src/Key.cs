@@ -143,6 +143,7 @@ public class Key : MonoBehaviour
         _moving = false;
         transform.SetParent(_stands[0].parent);
         transform.localPosition = _stands[0].localPosition;
+        transform.localRotation = _stands[0].localRotation;
 
         Show();
     }
@@ -226,8 +227,10 @@ public class Key : MonoBehaviour
 
     IEnumerator LightFadeOut()
     {
-        // Records the current, possibly animated, size so LightFadeIn returns to it.
-        _initialLightScale = _light.transform.localScale.x;
+        // Records the current animated size so LightFadeIn returns to it; while the animator is
+        // off, a fade holds the scale and the size recorded before stays.
+        if (_light.GetComponent<Animator>().enabled)
+            _initialLightScale = _light.transform.localScale.x;
         _light.GetComponent<Animator>().enabled = false;
 
         float rate = 0.0f;

@@ -114,6 +114,7 @@ public class LevelManager : MonoBehaviour
         if (_currentChapter > 0 && chaptoorrss[_currentChapter - 1].starsRequired > objectivesDone)
         {
             _currentChapter = _currentChapter - 1;
+            _currentLevelIndex = chaptoorrss[_currentChapter].length - 1;
         }
 
 
@@ -672,8 +673,9 @@ public class LevelManager : MonoBehaviour
         {
             for (int i = 0; i < 3; i++)
             {
-                GameAnalytics.NewDesignEvent(currentChapter + "_" + _currentLevelIndex + " : "
-                        + currentLevel.objectives[i].GaDescription + " players complete this ");
+                if (currentLevel.objectives[i] != null)
+                    GameAnalytics.NewDesignEvent(currentChapter + "_" + _currentLevelIndex + " : "
+                            + currentLevel.objectives[i].GaDescription + " players complete this ");
             }
         }
 

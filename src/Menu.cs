@@ -35,6 +35,7 @@ public class Menu : MonoBehaviour
     {
 
         // Only the first touch is read, and a touch that ends where it began moves nothing.
+        // A swipe that ends while the ring still turns is ignored, as the keys are below.
         if (Input.touchCount > 0)
         {
             Touch touch = Input.GetTouch(0);
@@ -44,7 +45,7 @@ public class Menu : MonoBehaviour
 
                 startPosition = touch.position;
             }
-            else if (touch.phase == TouchPhase.Ended)
+            else if (touch.phase == TouchPhase.Ended && !SwipeUpForChangeChapter && !SwipeDownForChangeChapter)
             {
                 // On a rightward swipe each panel takes the previous one's position and the first
                 // takes the last's. Panels A, B, C at p0, p1, p2 go to p2, p0, p1.
@@ -78,8 +79,8 @@ public class Menu : MonoBehaviour
             }
         }
 
-        // Up is ignored only while an up move runs, and Down only while a down move runs.
-        if (Input.GetKeyUp(KeyCode.UpArrow) && !SwipeUpForChangeChapter)
+        // Up and Down are ignored while either move runs.
+        if (Input.GetKeyUp(KeyCode.UpArrow) && !SwipeUpForChangeChapter && !SwipeDownForChangeChapter)
         {
             targetPositions = new Vector3[LevelsTransform.Length];
 
@@ -92,7 +93,7 @@ public class Menu : MonoBehaviour
 
             SwipeUpForChangeChapter = true;
         }
-        else if (Input.GetKeyUp(KeyCode.DownArrow) && !SwipeDownForChangeChapter)
+        else if (Input.GetKeyUp(KeyCode.DownArrow) && !SwipeUpForChangeChapter && !SwipeDownForChangeChapter)
         {
             targetPositions = new Vector3[LevelsTransform.Length];
 

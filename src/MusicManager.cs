@@ -76,11 +76,11 @@ public class MusicManager : MonoBehaviour
     }
 
     /// <summary>
-    /// This does not stop the current event before replacing it, so the previous track keeps
-    /// playing.
+    /// Stops the current event at once before replacing it, as ChangeMusic does.
     /// </summary>
     public void MainStoryMusic() //Muda a musica para a ambiente no começo da historia
     {
+        musicaAmbienteEvent.stop(STOP_MODE.IMMEDIATE);
         musicaAmbienteEvent = FMODUnity.RuntimeManager.CreateInstance("event:/Ambient/StoryBeginCin");
         musicaAmbienteEvent.start();
     }

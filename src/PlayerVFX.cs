@@ -169,6 +169,8 @@ public class PlayerVFX : MonoBehaviour
         inputManager.enabled = false;
         trail.Clear();
         trail.Hide();
+        // A previous trip's pending StartMoving or StopMoving must not run into this one.
+        StopAllCoroutines();
         // The wait runs on unscaled time, so the opening pause still lasts pauseTime while game
         // speed is slowed or zero.
         StartCoroutine(StartMoving(pauseTime));

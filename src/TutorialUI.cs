@@ -64,11 +64,13 @@ public class TutorialUI : MonoBehaviour {
     }
 
     IEnumerator HideSpriteAnimation(SpriteRenderer sprite) {
-        StartCoroutine(TransitionAlphaSprite(sprite, 0));
+        Coroutine fade = StartCoroutine(TransitionAlphaSprite(sprite, 0));
         if (sprite.gameObject.GetComponent<Animator>() != null) {
             sprite.gameObject.GetComponent<Animator>().enabled = false;
         }
 
+        // The sprite goes inactive once its fade is done, so the fade is seen.
+        yield return fade;
         sprite.gameObject.SetActive(false);
 
         yield return null;

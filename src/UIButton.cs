@@ -38,6 +38,11 @@ public class UIButton : MonoBehaviour {
         StartCoroutine(ChangeScale(1f, this.scaleTime));
     }
 
+    // Deactivating the object ends a running scale animation, so it no longer holds the next ones.
+    void OnDisable() {
+        _scaling = false;
+    }
+
     IEnumerator ChangeScale(float s, float t) {
         // Only one scale animation runs at a time. A Reset issued mid-press waits for the grow
         // animation to finish before shrinking.

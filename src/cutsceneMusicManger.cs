@@ -7,12 +7,14 @@ public class cutsceneMusicManger : MonoBehaviour {
 
 
     public void MainStoryMusic() {
+        musicaAmbienteEvent.stop(STOP_MODE.ALLOWFADEOUT);
         musicaAmbienteEvent = FMODUnity.RuntimeManager.CreateInstance("event:/Ambient/StoryBeginCin (2)");
         musicaAmbienteEvent.start();
     }
 
     public void EndOfStoryMusic()
     {
+        musicaAmbienteEvent.stop(STOP_MODE.ALLOWFADEOUT);
         musicaAmbienteEvent = FMODUnity.RuntimeManager.CreateInstance("event:/Ambient/StoryEndScene");
         musicaAmbienteEvent.start();
     }

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // Game code on the stand-in's frame loop: panels fading over frames, on unscaled time, and the pause menu.
@@ -76,6 +77,33 @@ public class EngineGameTests : System.IDisposable
         Assert.False(hud.interactable);
         Assert.True(pauseMenu.interactable);
         Assert.Equal(1f, pauseMenu.alpha);
+    }
+
+    [Fact]
+    public void AFadingSpriteEasesTowardItsTargetWithoutFlicker()
+    {
+        Image sprite = null;
+        Engine.Build(() => Scenes.Set((sprite = new GameObject("Sprite").AddComponent<Image>()).gameObject.AddComponent<FadeInAndOut>(), "sprite", sprite));
+        for (int i = 0; i < 10; i++)
+        {
+            Engine.Step(1f / 60);
+            Assert.InRange(sprite.color.a, 0.9f, 1f);
+        }
+    }
+
+    [Fact]
+    public void APolygonWithTwoPathsIsMeshedFromItsFirst()
+    {
+        PolygonCollider2D polygon = null;
+        Engine.Build(() =>
+        {
+            polygon = new GameObject("Platform").AddComponent<ColliderToMesh>().GetComponent<PolygonCollider2D>();
+            Scenes.Set(polygon, "paths", new[] { new[] { Vector2.zero, Vector2.right, Vector2.one, Vector2.up }, new[] { new Vector2(3, 0), new Vector2(4, 0), new Vector2(4, 1) } });
+        });
+        Engine.Step(1f / 60);
+        var mesh = polygon.GetComponent<MeshFilter>().mesh;
+        Assert.Equal(4, mesh.vertices.Length);
+        Assert.Equal(6, mesh.triangles.Length);
     }
 
     [Fact]

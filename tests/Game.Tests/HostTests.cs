@@ -75,6 +75,8 @@ public class HostTests : IDisposable
         Assert.Equal(GameState.MainMenu, State);
         Assert.Contains(log, m => m.Contains("event:/Ambient/MenuAmbient"));
         Assert.Contains("scene=Main Menu With Animate state=MainMenu lives=10", Host.State());
+        Find<MusicManager>("Music Manager").MainStoryMusic();
+        Assert.Contains("FMOD: stop event:/Ambient/MenuAmbient (IMMEDIATE)", log);   // the story's music replaces the menu's
     }
 
     [Fact]
@@ -124,9 +126,12 @@ public class HostTests : IDisposable
     public void TapsThroughToLevelSelection()
     {
         Start(returning: true);
-        Host.Tap();
+        var tapAnywhere = Find<RectTransform>("Tap Anywhere");
+        Host.Tap();   // its press feedback is cut short: the tap hides the button
         Host.Wait(3);
+        float scale = tapAnywhere.localScale.x;
         Host.Tap();   // the story starts
+        Assert.True(tapAnywhere.localScale.x > scale);   // shown again, the button still grows on a press
         Assert.Contains(log, m => m.Contains("StoryBeginCin"));
         Host.Tap();   // and is skipped
         Host.Wait(1);
@@ -378,6 +383,14 @@ public class HostTests : IDisposable
         Host.Wait(3);
         Assert.Equal(new[] { at[3], at[0], at[1], at[2] }, panels.Select(p => p.position));
         Host.Swipe(Vector2.left);
+        Host.Wait(3);
+        Assert.Equal(at, panels.Select(p => p.position));
+        Host.Key(KeyCode.UpArrow);
+        Host.Key(KeyCode.DownArrow);   // the other way while the ring still turns: ignored
+        Host.Wait(3);
+        Assert.Equal(new[] { at[3], at[0], at[1], at[2] }, panels.Select(p => p.position));
+        Host.Key(KeyCode.DownArrow);
+        Host.Swipe(Vector2.right);   // a swipe ending mid-turn too
         Host.Wait(3);
         Assert.Equal(at, panels.Select(p => p.position));
     }

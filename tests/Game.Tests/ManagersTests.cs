@@ -211,6 +211,20 @@ public class ManagersTests : IDisposable
         Engine.Run(0.5f);
         Assert.False(exit.enabled);
         Assert.Equal(V(0, 3), key.transform.position);
+        Assert.Equal(1, GameObject.Find("Light").transform.localScale.x, 2);   // its light back at the size it had before the touches
+    }
+
+    [Fact]
+    public void ALevelWithAnEmptyObjectiveSlotPausesAndFinishes()
+    {
+        Start();
+        Play(0, 9);
+        LevelManager.Instance.currentLevel.objectives[2] = null;
+        UnityEngine.Object.FindObjectOfType<InGameUI>().ShowPauseMenu();
+        LevelManager.Instance.LevelCompleted();
+        Assert.True(GameObject.Find("Level Finished UI").GetComponent<CanvasGroup>().interactable);
+        DataManager.LoadLevelData();   // what was saved
+        Assert.True(DataManager.levels[9].isCompleted);
     }
 
     // ---- helpers ----
