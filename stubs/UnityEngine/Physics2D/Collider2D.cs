@@ -66,13 +66,6 @@ namespace UnityEngine
             paths = p;
         }
 
-        public int GetTotalPointCount()
-        {
-            int n = 0;
-            foreach (var p in paths) n += p.Length;
-            return n;
-        }
-
         internal override Vector2[][] WorldPaths()
         {
             var w = new Vector2[paths.Length][];
