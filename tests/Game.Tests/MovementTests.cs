@@ -47,15 +47,25 @@ public class MovementTests
         Engine.Step(Frame);
     }
 
-    // A box platform under the Level root, centred at (x, y).
-    GameObject Piece(string name, int layer, float x, float y, float w, float h)
+    // An object on the layer under the Level root, at (x, y).
+    GameObject Place(string name, int layer, float x, float y)
     {
         var go = new GameObject(name) { layer = layer };
         go.transform.SetParent(level.transform, false);
         go.transform.position = new Vector3(x, y, 0);
+        return go;
+    }
+
+    // A box platform under the Level root, centred at (x, y).
+    GameObject Piece(string name, int layer, float x, float y, float w, float h)
+    {
+        var go = Place(name, layer, x, y);
         go.AddComponent<BoxCollider2D>().size = new Vector2(w, h);
         return go;
     }
+
+    // A polygon platform on the Platform layer, its points from (5, 0).
+    void Polygon(string name, params Vector2[] points) => Place(name, 8, 5, 0).AddComponent<PolygonCollider2D>().points = points;
 
     static T Trigger<T>(float x, float y, float w, float h) where T : Component
     {
@@ -242,10 +252,7 @@ public class MovementTests
     {
         Build(pieces: () =>
         {
-            var slope = new GameObject("Slope") { layer = 8 };
-            slope.transform.SetParent(level.transform, false);
-            slope.transform.position = new Vector3(5, 0, 0);
-            slope.AddComponent<PolygonCollider2D>().points = new[] { Vector2.zero, new Vector2(8, 0), new Vector2(8, 3) };
+            Polygon("Slope", Vector2.zero, new Vector2(8, 0), new Vector2(8, 3));
             Piece("Plateau", 8, 20, 1.5f, 14, 3);
         });
         bool climbed = false;
@@ -258,13 +265,7 @@ public class MovementTests
     [Fact]
     public void ARampIsClimbedPassedAndDescendedAndTheRunGoesOn()
     {
-        Build(pieces: () =>
-        {
-            var ramp = new GameObject("Ramp") { layer = 8 };
-            ramp.transform.SetParent(level.transform, false);
-            ramp.transform.position = new Vector3(5, 0, 0);
-            ramp.AddComponent<PolygonCollider2D>().points = new[] { Vector2.zero, new Vector2(8, 0), new Vector2(4, 1.5f) };
-        });
+        Build(pieces: () => Polygon("Ramp", Vector2.zero, new Vector2(8, 0), new Vector2(4, 1.5f)));
         bool climbed = false, descended = false;
         MaxY(4, () => { climbed |= State.IsMovingUpSlope; descended |= State.IsMovingDownSlope; });
         Assert.True(climbed && descended);
