@@ -94,7 +94,7 @@ public class CameraController : MonoBehaviour
         // -1 puts the camera at target + 3.
         _distanceFromTarget = new Vector2((transform.position.x - _targetOfFollow.x) * directionOfCamera, transform.position.y - _targetOfFollow.y);
 
-        float aspectratio = (float)Screen.width / (float)Screen.height;
+        float aspectratio = (float)Screen.width / Screen.height;
 
         // With the multiplier at 1, the portrait branch and both CameraFollowParametrChange
         // overloads leave sizes unchanged.

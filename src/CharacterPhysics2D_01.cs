@@ -273,7 +273,7 @@ public class CharacterPhysics2D_01 {
 		for (int i = 0; i < _totalhorizontalRay; i++) {
 			Vector2 rayOrigin = new Vector2 (origin.x, origin.y + (i * _verticalDistanceBetweenRays * (State.InverseGravity ? -1 : 1)));
 			Debug.DrawRay (rayOrigin, direction * rayLength, Color.red);
-			RaycastHit2D raycast = Physics2D.Raycast (rayOrigin, direction * rayLength, rayLength, (int) PlatformAndEdgeMask);
+			RaycastHit2D raycast = Physics2D.Raycast (rayOrigin, direction * rayLength, rayLength, PlatformAndEdgeMask);
 			if (raycast) {
 				float calculatedAngle = 0f;
 				if (!State.InverseGravity) {
@@ -358,7 +358,7 @@ public class CharacterPhysics2D_01 {
 		for (int i = 0; i < _totalVerticalRay; i++) {
 			Vector2 rayOrigin = new Vector2 (origin.x + (i * _horizontalDistanceBetweenRays), origin.y);
 			Debug.DrawRay (rayOrigin, direction * rayLength, Color.red);
-			RaycastHit2D raycast = Physics2D.Raycast (rayOrigin, direction, rayLength, (int) mask);
+			RaycastHit2D raycast = Physics2D.Raycast (rayOrigin, direction, rayLength, mask);
 			if (State.Dashing && raycast) {
 				State.StopDashing_UpdateStates ();
 				if (Mathf.Abs (deltaMovement.x * Time.deltaTime) > 13) {
@@ -439,7 +439,7 @@ public class CharacterPhysics2D_01 {
 			rayLength = Mathf.Abs (deltaMovement.x) + _skinWidth;
 			direction = movingRightSide ? Vector2.right : Vector2.left;
 			origin = (movingRightSide ? _raycastBottomRight : _raycastBottomLeft) + (Vector3.up * deltaMovement.y);
-			RaycastHit2D raycast = Physics2D.Raycast (origin, direction * rayLength, rayLength, (int) AllMask);
+			RaycastHit2D raycast = Physics2D.Raycast (origin, direction * rayLength, rayLength, AllMask);
 			if (raycast) {
 				float calculatedAngle = Vector2.Angle (raycast.normal, Vector2.up);
 				if (calculatedAngle != CollisionSlopeAngle) {
@@ -485,7 +485,7 @@ public class CharacterPhysics2D_01 {
 			direction = Vector2.up;
 		}
 		Vector3 origin = movingRightSide ? _raycastBottomRight : _raycastBottomLeft;
-		RaycastHit2D raycast = Physics2D.Raycast (origin, direction, 10f, (int) AllMask);
+		RaycastHit2D raycast = Physics2D.Raycast (origin, direction, 10f, AllMask);
 		Debug.DrawRay (origin, (direction * 10f), Color.yellow);
 		// This is read even on a miss. A missed hit has a zero normal, but the value is only used
 		// inside the hit branches.
@@ -551,12 +551,12 @@ public class CharacterPhysics2D_01 {
 		Vector2 direction = Vector2.down;
 		Vector3 origin = movingRightSide ? _raycastBottomLeft : _raycastBottomRight;
 		origin.x = State.NormalizedHorizontalSpeed > 0 ? _raycastBottomLeft.x : _raycastBottomRight.x;
-		RaycastHit2D raycast = Physics2D.Raycast (origin, direction, Mathf.Abs (deltaMovement.y) + _skinWidth, (int) PlatformMask);
+		RaycastHit2D raycast = Physics2D.Raycast (origin, direction, Mathf.Abs (deltaMovement.y) + _skinWidth, PlatformMask);
 		Debug.DrawRay (origin, direction * Mathf.Abs (deltaMovement.y), Color.blue);
 		if (raycast) {
 			float angle = Vector2.Angle (raycast.normal, Vector2.up);
 			float deltaToCollision = Mathf.Abs (deltaMovement.y) + _skinWidth + Mathf.Abs (_width * Mathf.Tan (angle * Mathf.Deg2Rad) / 2);
-			raycast = Physics2D.Raycast (origin, direction, deltaToCollision, (int) AllMask);
+			raycast = Physics2D.Raycast (origin, direction, deltaToCollision, AllMask);
 			Debug.DrawRay (origin, direction * deltaToCollision, Color.white);
 			angle = Vector2.Angle (raycast.normal, Vector2.up);
 			if (raycast) {
@@ -628,7 +628,7 @@ public class CharacterPhysics2D_01 {
 			for (int i = 0; i < _totalhorizontalRay; i++) {
 				Vector2 rayOrigin = new Vector2 (origin.x, origin.y + (i * _verticalDistanceBetweenRays));
 				Debug.DrawRay (rayOrigin, direction * rayLength, Color.cyan);
-				raycast = Physics2D.Raycast (rayOrigin, direction, rayLength, (int) PlatformMask);
+				raycast = Physics2D.Raycast (rayOrigin, direction, rayLength, PlatformMask);
 				// A zero distance means the trailing corner is itself inside a collider. The push
 				// is then measured from the other side with HorizontalColliderFromBackward.
 				if (raycast && raycast.distance == 0) {
@@ -689,7 +689,7 @@ public class CharacterPhysics2D_01 {
 			for (int i = 0; i < _totalVerticalRay; i++) { // height
 				Vector2 rayOrigin = new Vector2 (origin.x + (i * _horizontalDistanceBetweenRays), origin.y);
 				Debug.DrawRay (rayOrigin, direction * _height, Color.yellow);
-				RaycastHit2D raycast = Physics2D.Raycast (rayOrigin, direction, _height, (int) mask);
+				RaycastHit2D raycast = Physics2D.Raycast (rayOrigin, direction, _height, mask);
 				if (raycast) {
 					if (raycast.distance == 0)
 						continue;
@@ -747,7 +747,7 @@ public class CharacterPhysics2D_01 {
 			int numOfMisses = 0;
 			for (int i = 0; i < _totalhorizontalRay; i++) {
 				Vector2 rayOrigin = new Vector2 (origin.x, origin.y + (i * _verticalDistanceBetweenRays));
-				raycast = Physics2D.Raycast (rayOrigin, direction, rayLength, (int) PlatformMask);
+				raycast = Physics2D.Raycast (rayOrigin, direction, rayLength, PlatformMask);
 				if (raycast && raycast.distance == 0) {
 					totalSlopeInregment = _width;
 					break;
@@ -788,7 +788,7 @@ public class CharacterPhysics2D_01 {
 		Vector2 direction = deltaMovement.y > 0 ? Vector2.up : Vector2.down;
 		float heightOfGroungCheck = Mathf.Max (Mathf.Abs (deltaMovement.y) + _skinWidth, 0.03f);
 		RaycastHit2D raycastEdge = Physics2D.Raycast (originOfRaycast2, direction, heightOfGroungCheck,
-			(int) EdgeMask);
+			EdgeMask);
 		if (raycastEdge) {
 			return false;
 		} else {
@@ -815,10 +815,10 @@ public class CharacterPhysics2D_01 {
 		if (!State.InverseGravity) {
 			TopLeftWithoutskinWidth = _raycastTopLeft + new Vector3 (-_skinWidth / 2, _thinSkinWidth, 0);
 			BottomRightWithoutskinWidth = _raycastBottomRight + new Vector3 (_thinSkinWidth, -_skinWidth / 2, 0);
-			raycastLeft = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.right, _widthWithoutThinSkin, (int) AllMask);
-			raycastRight = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.left, _widthWithoutThinSkin, (int) AllMask);
-			raycastTop = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.up, _heightWithoutThinSkin, (int) AllMask);
-			raycastBot = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.down, _heightWithoutThinSkin, (int) AllMask);
+			raycastLeft = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.right, _widthWithoutThinSkin, AllMask);
+			raycastRight = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.left, _widthWithoutThinSkin, AllMask);
+			raycastTop = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.up, _heightWithoutThinSkin, AllMask);
+			raycastBot = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.down, _heightWithoutThinSkin, AllMask);
 			Debug.DrawRay (TopLeftWithoutskinWidth, Vector3.right * _widthWithoutThinSkin, Color.cyan);
 			Debug.DrawRay (BottomRightWithoutskinWidth, Vector3.left * _widthWithoutThinSkin, Color.cyan);
 			Debug.DrawRay (BottomRightWithoutskinWidth, Vector3.up * _heightWithoutThinSkin, Color.cyan);
@@ -826,10 +826,10 @@ public class CharacterPhysics2D_01 {
 		} else {
 			TopLeftWithoutskinWidth = _raycastTopLeft + new Vector3 (-_skinWidth / 2, -_skinWidth / 2, 0);
 			BottomRightWithoutskinWidth = _raycastBottomRight + new Vector3 (_thinSkinWidth, _thinSkinWidth, 0);
-			raycastLeft = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.right, _widthWithoutThinSkin, (int) AllMask);
-			raycastRight = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.left, _widthWithoutThinSkin, (int) AllMask);
-			raycastTop = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.down, _heightWithoutThinSkin, (int) AllMask);
-			raycastBot = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.up, _heightWithoutThinSkin, (int) AllMask);
+			raycastLeft = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.right, _widthWithoutThinSkin, AllMask);
+			raycastRight = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.left, _widthWithoutThinSkin, AllMask);
+			raycastTop = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.down, _heightWithoutThinSkin, AllMask);
+			raycastBot = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.up, _heightWithoutThinSkin, AllMask);
 			Debug.DrawRay (TopLeftWithoutskinWidth, Vector3.right * _widthWithoutThinSkin, Color.cyan);
 			Debug.DrawRay (BottomRightWithoutskinWidth, Vector3.left * _widthWithoutThinSkin, Color.cyan);
 			Debug.DrawRay (BottomRightWithoutskinWidth, Vector3.down * _heightWithoutThinSkin, Color.cyan);
@@ -873,7 +873,7 @@ public class CharacterPhysics2D_01 {
 					}
 					distance = Vector2.Distance (origin, new Vector3 (TopLeftWithoutskinWidth.x,
 						BottomRightWithoutskinWidth.y, 0));
-					raycastToMove = Physics2D.Raycast (origin, -DirectionOfMovement, distance, (int) AllMask);
+					raycastToMove = Physics2D.Raycast (origin, -DirectionOfMovement, distance, AllMask);
 					Debug.DrawRay (origin, -DirectionOfMovement * distance / Vector3.Magnitude (DirectionOfMovement), Color.magenta);
 				} else {
 					angleInPlatForm = Vector3.Angle (DirectionOfMovement, Vector3.left);
@@ -885,7 +885,7 @@ public class CharacterPhysics2D_01 {
 						origin.y = TopLeftWithoutskinWidth.y;
 					}
 					distance = Vector2.Distance (origin, BottomRightWithoutskinWidth);
-					raycastToMove = Physics2D.Raycast (origin, -DirectionOfMovement, distance, (int) AllMask);
+					raycastToMove = Physics2D.Raycast (origin, -DirectionOfMovement, distance, AllMask);
 					Debug.DrawRay (origin, -DirectionOfMovement * distance / Vector3.Magnitude (DirectionOfMovement), Color.magenta);
 				}
 			} else {
@@ -899,7 +899,7 @@ public class CharacterPhysics2D_01 {
 						origin.y = BottomRightWithoutskinWidth.y;
 					}
 					distance = Vector2.Distance (origin, TopLeftWithoutskinWidth);
-					raycastToMove = Physics2D.Raycast (origin, -DirectionOfMovement, distance, (int) AllMask);
+					raycastToMove = Physics2D.Raycast (origin, -DirectionOfMovement, distance, AllMask);
 					Debug.DrawRay (origin, -DirectionOfMovement * distance / Vector3.Magnitude (DirectionOfMovement), Color.magenta);
 				} else {
 					angleInPlatForm = Vector3.Angle (DirectionOfMovement, Vector3.left);
@@ -911,7 +911,7 @@ public class CharacterPhysics2D_01 {
 						origin.y = BottomRightWithoutskinWidth.y;
 					}
 					distance = Vector2.Distance (origin, new Vector3 (BottomRightWithoutskinWidth.x, TopLeftWithoutskinWidth.y, 0));
-					raycastToMove = Physics2D.Raycast (origin, -DirectionOfMovement, distance, (int) AllMask);
+					raycastToMove = Physics2D.Raycast (origin, -DirectionOfMovement, distance, AllMask);
 					Debug.DrawRay (origin, -DirectionOfMovement * distance / Vector3.Magnitude (DirectionOfMovement), Color.magenta);
 				}
 			}
@@ -946,17 +946,17 @@ public class CharacterPhysics2D_01 {
 		if (!State.InverseGravity) {
 			TopLeftWithoutskinWidth = _raycastTopLeft + new Vector3 (-_skinWidth / 2, _thinSkinWidth, 0);
 			BottomRightWithoutskinWidth = _raycastBottomRight + new Vector3 (_thinSkinWidth, -_skinWidth / 2, 0);
-			raycastLeft = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.right, _widthWithoutThinSkin, (int) AllMask);
-			raycastRight = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.left, _widthWithoutThinSkin, (int) AllMask);
-			raycastTop = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.up, _heightWithoutThinSkin, (int) AllMask);
-			raycastBot = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.down, _heightWithoutThinSkin, (int) AllMask);
+			raycastLeft = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.right, _widthWithoutThinSkin, AllMask);
+			raycastRight = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.left, _widthWithoutThinSkin, AllMask);
+			raycastTop = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.up, _heightWithoutThinSkin, AllMask);
+			raycastBot = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.down, _heightWithoutThinSkin, AllMask);
 		} else {
 			TopLeftWithoutskinWidth = _raycastTopLeft + new Vector3 (-_skinWidth / 2, -_skinWidth / 2, 0);
 			BottomRightWithoutskinWidth = _raycastBottomRight + new Vector3 (_thinSkinWidth, _thinSkinWidth, 0);
-			raycastLeft = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.right, _widthWithoutThinSkin, (int) AllMask);
-			raycastRight = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.left, _widthWithoutThinSkin, (int) AllMask);
-			raycastTop = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.down, _heightWithoutThinSkin, (int) AllMask);
-			raycastBot = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.up, _heightWithoutThinSkin, (int) AllMask);
+			raycastLeft = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.right, _widthWithoutThinSkin, AllMask);
+			raycastRight = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.left, _widthWithoutThinSkin, AllMask);
+			raycastTop = Physics2D.Raycast (BottomRightWithoutskinWidth, Vector2.down, _heightWithoutThinSkin, AllMask);
+			raycastBot = Physics2D.Raycast (TopLeftWithoutskinWidth, Vector2.up, _heightWithoutThinSkin, AllMask);
 		}
 		Debug.DrawRay (TopLeftWithoutskinWidth, Vector3.right * _widthWithoutThinSkin, Color.yellow);
 		Debug.DrawRay (BottomRightWithoutskinWidth, Vector3.left * _widthWithoutThinSkin, Color.yellow);
@@ -1069,7 +1069,7 @@ public class CharacterPhysics2D_01 {
 				Vector3 origin = movingRightSide ? _raycastBottomRight : _raycastBottomLeft;
 				RaycastHit2D raycastBottom;
 
-				raycastBottom = Physics2D.Raycast (origin, direction, 1f, (int) AllMask);
+				raycastBottom = Physics2D.Raycast (origin, direction, 1f, AllMask);
 				Debug.DrawRay (origin, direction * 1f, Color.black);
 				if (!raycastBottom) {
 					State.Fallingstarted_UpdateStates ();
@@ -1137,12 +1137,12 @@ public class CharacterPhysics2D_01 {
 		} else if (secondRaycast.distance != 0) {
 			normal = secondRaycast.normal;
 		} else {
-			RaycastHit2D firstCheck = Physics2D.Raycast (firstOriginPrime, firstDirPrime, firstDisPrime, (int) AllMask);
+			RaycastHit2D firstCheck = Physics2D.Raycast (firstOriginPrime, firstDirPrime, firstDisPrime, AllMask);
 			Debug.DrawRay (firstOriginPrime, firstDirPrime * firstDisPrime, Color.cyan);
 			if (firstCheck && firstCheck.distance != 0) {
 				normal = firstCheck.normal;
 			} else {
-				RaycastHit2D secondCheck = Physics2D.Raycast (secondOriginPrime, secondDirPrime, secondDisPrime, (int) AllMask);
+				RaycastHit2D secondCheck = Physics2D.Raycast (secondOriginPrime, secondDirPrime, secondDisPrime, AllMask);
 				Debug.DrawRay (secondOriginPrime, secondDirPrime * secondDisPrime, Color.cyan);
 				if (secondCheck && secondCheck.distance != 0) {
 					normal = secondCheck.normal;
@@ -1190,7 +1190,7 @@ public class CharacterPhysics2D_01 {
 			}
 			distance = Vector2.Distance (origin, bottom ? BottomLeftWithoutskinWidth : TopLeftWithoutskinWidth);
 		}
-		raycast = Physics2D.Raycast (origin, -normal, distance, (int) AllMask);
+		raycast = Physics2D.Raycast (origin, -normal, distance, AllMask);
 		Debug.DrawRay (origin, -normal * distance / Vector3.Magnitude (normal), Color.red);
 		// At 90 degrees or more, the tangent-based start point is not usable, so the platform
 		// motion is applied instead.

@@ -281,8 +281,8 @@ public class InputManager : MonoBehaviour
                 if (lineRendere)
                 {
                     lineRendere.positionCount = 2;
-                    lineRendere.SetPosition(0, Camera.main.ScreenToWorldPoint((Vector3)_startTouchPosition) + Vector3.forward * 20);
-                    lineRendere.SetPosition(1, Camera.main.ScreenToWorldPoint((Vector3)touch.position) + Vector3.forward * 20);
+                    lineRendere.SetPosition(0, Camera.main.ScreenToWorldPoint(_startTouchPosition) + Vector3.forward * 20);
+                    lineRendere.SetPosition(1, Camera.main.ScreenToWorldPoint(touch.position) + Vector3.forward * 20);
                 }
             }
             else
@@ -291,8 +291,8 @@ public class InputManager : MonoBehaviour
                 if (lineRendere)
                 {
                     lineRendere.positionCount = 2;
-                    lineRendere.SetPosition(0, Camera.main.ScreenToWorldPoint((Vector3)_startTouchPosition) + Vector3.forward * 20);
-                    lineRendere.SetPosition(1, Camera.main.ScreenToWorldPoint((Vector3)touch.position) + Vector3.forward * 20);
+                    lineRendere.SetPosition(0, Camera.main.ScreenToWorldPoint(_startTouchPosition) + Vector3.forward * 20);
+                    lineRendere.SetPosition(1, Camera.main.ScreenToWorldPoint(touch.position) + Vector3.forward * 20);
                 }
             }
             return true;
@@ -306,8 +306,8 @@ public class InputManager : MonoBehaviour
                 if (lineRendere)
                 {
                     lineRendere.positionCount = 2;
-                    lineRendere.SetPosition(0, Camera.main.ScreenToWorldPoint((Vector3)_startTouchPosition) + Vector3.forward * 20);
-                    lineRendere.SetPosition(1, Camera.main.ScreenToWorldPoint((Vector3)touch.position) + Vector3.forward * 20);
+                    lineRendere.SetPosition(0, Camera.main.ScreenToWorldPoint(_startTouchPosition) + Vector3.forward * 20);
+                    lineRendere.SetPosition(1, Camera.main.ScreenToWorldPoint(touch.position) + Vector3.forward * 20);
                 }
             }
             else
@@ -316,8 +316,8 @@ public class InputManager : MonoBehaviour
                 if (lineRendere)
                 {
                     lineRendere.positionCount = 2;
-                    lineRendere.SetPosition(0, Camera.main.ScreenToWorldPoint((Vector3)_startTouchPosition) + Vector3.forward * 20);
-                    lineRendere.SetPosition(1, Camera.main.ScreenToWorldPoint((Vector3)touch.position) + Vector3.forward * 20);
+                    lineRendere.SetPosition(0, Camera.main.ScreenToWorldPoint(_startTouchPosition) + Vector3.forward * 20);
+                    lineRendere.SetPosition(1, Camera.main.ScreenToWorldPoint(touch.position) + Vector3.forward * 20);
                 }
             }
             return true;

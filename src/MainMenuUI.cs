@@ -24,7 +24,7 @@ public class MainMenuUI : MonoBehaviour
     void Start()
     {
         float targetAspect = 16.0f / 9.0f;
-        float screenAspect = (float)Screen.width / (float)Screen.height;
+        float screenAspect = (float)Screen.width / Screen.height;
         float width = Mathf.Min(targetAspect, screenAspect) * 1080.0f;
         mainCanvas.GetComponent<RectTransform>().sizeDelta = new Vector2(width, 1080.0f);
 
