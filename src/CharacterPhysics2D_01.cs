@@ -116,11 +116,11 @@ public class CharacterPhysics2D_01 {
 		_height = _boxCollider.size.y * Mathf.Abs (_transform.localScale.y);
 		_widthWithoutThinSkin = _width - _skinWidth;
 		_heightWithoutThinSkin = _height - _skinWidth;
-		// Angle in degrees of the box diagonal; 57.29578 converts radians to degrees. Example:
+		// Angle in degrees of the box diagonal. Example:
 		// 1.02 by 2.02 gives atan(2.02/1.02), about 63 degrees. Push-out code compares an approach
 		// angle with this to decide whether the push line starts on a side or on the top/bottom
 		// edge.
-		_angleOfCollider = (57.29578f) * Mathf.Atan (_heightWithoutThinSkin / _widthWithoutThinSkin);
+		_angleOfCollider = Mathf.Rad2Deg * Mathf.Atan (_heightWithoutThinSkin / _widthWithoutThinSkin);
 		ClaculateDistanceBetweenRays ();
 		CalculateRayOriginsInCollider ();
 		// Destroys the ghost transforms made by the previous call, so calling Initialization again
