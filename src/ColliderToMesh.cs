@@ -16,10 +16,9 @@ public class ColliderToMesh : MonoBehaviour
     private void Start()
     {
         pc2 = this.gameObject.GetComponent<PolygonCollider2D>();
-        int pointCount = 0;
         // The vertices and the triangulator both come from pc2.points, so the triangle indices
         // match the vertex order.
-        pointCount = pc2.points.Length;
+        int pointCount = pc2.points.Length;
 
         MeshFilter mf = GetComponent<MeshFilter>();
         Mesh mesh = new Mesh();

@@ -50,8 +50,7 @@ public class UnityAdsButton : MonoBehaviour
             ShowAdCallbacks options = new ShowAdCallbacks();
             options.finishCallback = HandleShowResult;
 
-            ShowAdPlacementContent ad = null;
-            ad = Monetization.GetPlacementContent(placementId) as ShowAdPlacementContent;
+            ShowAdPlacementContent ad = Monetization.GetPlacementContent(placementId) as ShowAdPlacementContent;
 
             ad.Show(options);
         }

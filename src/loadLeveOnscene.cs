@@ -54,14 +54,10 @@ public class loadLeveOnscene : MonoBehaviour
 
     public void LoadPlatform(PlatformData selectedPlatform, Transform subParent)
     {
-        PlatformData platformDataSelected = selectedPlatform;
-
         // Both lists are replaced on each call, so they only ever hold the last platform loaded.
         platforms = new List<GameObject>();
 
-        List<pointsGroup> platformGroup = platformDataSelected.polygon2DPOintsGroups;
-
-        int i = 0;
+        List<pointsGroup> platformGroup = selectedPlatform.polygon2DPOintsGroups;
 
         points = new List<List<Vector2>>();
 
@@ -71,14 +67,14 @@ public class loadLeveOnscene : MonoBehaviour
 
             // An empty isCloud means every group uses PlatformPrefab. Otherwise it needs one flag
             // per group.
-            if (platformDataSelected.isCloud.Length == 0)
+            if (selectedPlatform.isCloud.Length == 0)
             {
                 platforms.Add(Instantiate(PlatformPrefab));
             }
             else
             {
 
-                if (!platformDataSelected.isCloud[k])
+                if (!selectedPlatform.isCloud[k])
                 {
                     platforms.Add(Instantiate(PlatformPrefab));
                 }
@@ -90,27 +86,25 @@ public class loadLeveOnscene : MonoBehaviour
 
             // This has to happen before SetParent below. Children keep their world position when
             // parented, so their local offset becomes Childspositions minus parentPosition.
-            subParent.position = platformDataSelected.parentPosition;
+            subParent.position = selectedPlatform.parentPosition;
 
             // When ChildsNames is empty, children are named platform0, platform1 and so on.
             // Otherwise it needs one name per group.
-            if (platformDataSelected.ChildsNames.Length == 0)
+            if (selectedPlatform.ChildsNames.Length == 0)
             {
                 platforms[k].name = "platform" + k.ToString();
             }
             else
             {
-                platforms[k].name = platformDataSelected.ChildsNames[k];
+                platforms[k].name = selectedPlatform.ChildsNames[k];
 
-                Debug.Log(platformDataSelected.ChildsNames[k]);
+                Debug.Log(selectedPlatform.ChildsNames[k]);
             }
 
-            i = i + 1;
-
             // When Childspositions is empty, each child keeps the prefab's own position.
-            if (platformDataSelected.Childspositions.Length != 0)
+            if (selectedPlatform.Childspositions.Length != 0)
             {
-                platforms[k].transform.position = platformDataSelected.Childspositions[k];
+                platforms[k].transform.position = selectedPlatform.Childspositions[k];
             }
 
             platforms[k].transform.SetParent(subParent);
