@@ -136,11 +136,11 @@ public class CharacterPhysics2D_01 {
 		// Index 0 of GetComponentsInChildren is Level itself, so the array skips it and slot i
 		// holds child i+1. Slots for objects on other layers stay null and are removed further
 		// down.
-		GameObject[] arrays = new GameObject[transforms.Length - 1];
+		GameObject[] platforms = new GameObject[transforms.Length - 1];
 		for (int i = 0; i < transforms.Length - 1; i++) {
-			GameObject transform = transforms[i + 1].gameObject;
-			if (transform.layer == LayerMask.NameToLayer ("Platform") || transform.layer == LayerMask.NameToLayer ("edge") ||
-				transform.layer == LayerMask.NameToLayer ("Cloud")) {
+			GameObject child = transforms[i + 1].gameObject;
+			if (child.layer == LayerMask.NameToLayer ("Platform") || child.layer == LayerMask.NameToLayer ("edge") ||
+				child.layer == LayerMask.NameToLayer ("Cloud")) {
 				// Each platform gets a detached copy of its transform. The copy holds where the
 				// platform was on the last UpdatePlatformsPositions, and FromWhereThePlatformComes
 				// compares against it to find how far the platform moved.
@@ -148,19 +148,19 @@ public class CharacterPhysics2D_01 {
 				// The name is only the child index. Lookups go through the dictionary, not through
 				// the name.
 				newObj.name = i.ToString ();
-				newObj.transform.position = transform.transform.position;
-				newObj.transform.eulerAngles = transform.transform.eulerAngles;
-				newObj.transform.localScale = transform.transform.localScale;
+				newObj.transform.position = child.transform.position;
+				newObj.transform.eulerAngles = child.transform.eulerAngles;
+				newObj.transform.localScale = child.transform.localScale;
 				// Add throws on a duplicate key, but GetComponentsInChildren returns each
 				// transform once, so each GameObject is added at most once.
-				_dictionaryOfPlatforms.Add (transform.gameObject, newObj.transform);
-				arrays[i] = transform;
+				_dictionaryOfPlatforms.Add (child, newObj.transform);
+				platforms[i] = child;
 			}
 		}
 		_arrayOfPlatforms = new GameObject[_dictionaryOfPlatforms.Count];
 		// Keeps only the platform slots. The count then equals _dictionaryOfPlatforms.Count, which
 		// UpdatePlatformsPositions uses as its loop bound.
-		_arrayOfPlatforms = System.Array.FindAll (arrays, x => x != null);
+		_arrayOfPlatforms = System.Array.FindAll (platforms, x => x != null);
 	}
 
 	public void ResetCollidinPlatforms () {
@@ -612,7 +612,7 @@ public class CharacterPhysics2D_01 {
 		float rayLength = _width;
 		Vector2 direction = movingRightside ? Vector2.right : Vector2.left;
 		Vector3 origin = movingRightside ? _raycastBottomLeft : _raycastBottomRight;
-		Vector3 aa = movingRightside ? _raycastBottomLeft : _raycastBottomRight;
+		Vector3 refOrigin = movingRightside ? _raycastBottomLeft : _raycastBottomRight;
 		if (movingRightside) {
 			origin.x -= _skinWidth;
 		} else {
@@ -620,7 +620,7 @@ public class CharacterPhysics2D_01 {
 		}
 		while (totalSlopeInregment < _width && numOfTry < 1) {
 			numOfTry++;
-			origin = aa + (Vector3.right * slopeIncrement);
+			origin = refOrigin + (Vector3.right * slopeIncrement);
 			RaycastHit2D raycast;
 			float minDistance = float.MaxValue;
 			float newSlopeCaultered = 0;
@@ -732,7 +732,7 @@ public class CharacterPhysics2D_01 {
 		float rayLength = _width;
 		Vector2 direction = movingRightside ? Vector2.left : Vector2.right;
 		Vector3 origin = movingRightside ? _raycastBottomRight : _raycastBottomLeft;
-		Vector3 aa = movingRightside ? _raycastBottomRight : _raycastBottomLeft;
+		Vector3 refOrigin = movingRightside ? _raycastBottomRight : _raycastBottomLeft;
 		if (movingRightside) {
 			origin.x += _skinWidth;
 		} else {
@@ -740,7 +740,7 @@ public class CharacterPhysics2D_01 {
 		}
 		while (totalSlopeInregment < _width && numOfTry < 1) {
 			numOfTry++;
-			origin = aa + (Vector3.right * slopeIncrement);
+			origin = refOrigin + (Vector3.right * slopeIncrement);
 			RaycastHit2D raycast;
 			float minDistance = float.MaxValue;
 			float newSlopeCaultered = 0;
