@@ -38,16 +38,16 @@ public class AnalyticsManager : MonoBehaviour
     public void OnLevelComplete(string sceneName, int currentChapter, int currentLevelIndex, Objective[] objectives, bool[] done, bool[] lastDoneStates)
     {
 
-        ObjectiveTracker GaInstance = ObjectiveTracker.Instance;
+        ObjectiveTracker tracker = ObjectiveTracker.Instance;
         
         GameAnalytics.NewProgressionEvent(GAProgressionStatus.Complete, "Chapter " + currentChapter.ToString() , "Level " + currentLevelIndex.ToString());
 
-        if (GaInstance.collectiblesCollected > 0)
+        if (tracker.collectiblesCollected > 0)
         {
-            GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Collectibe", GaInstance.collectiblesCollected, "Earn", "Collectible_collected_in_chapter_" + currentChapter + "_Level_" + currentLevelIndex);
+            GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Collectibe", tracker.collectiblesCollected, "Earn", "Collectible_collected_in_chapter_" + currentChapter + "_Level_" + currentLevelIndex);
         }
 
-        GameAnalytics.NewDesignEvent("Collectible collected in Chapter" + currentChapter + " : Level" + currentLevelIndex, GaInstance.collectiblesCollected);
+        GameAnalytics.NewDesignEvent("Collectible collected in Chapter" + currentChapter + " : Level" + currentLevelIndex, tracker.collectiblesCollected);
         if (objectives[0] != null)
             GameAnalytics.NewDesignEvent("Chapter " + currentChapter + "_Level " + currentLevelIndex + " : " + objectives[0].GaDescription, done[0] ? 1 : 0);
         if (objectives[1] != null)

@@ -98,16 +98,16 @@ public class CameraController : MonoBehaviour
 
         // With the multiplier at 1, the portrait branch and both CameraFollowParametrChange
         // overloads leave sizes unchanged.
-        camMultiplayer = 1f;
+        camMultiplier = 1f;
 
         if (aspectratio < 1)
         {                                                                  
-            _cam.orthographicSize *= camMultiplayer;
+            _cam.orthographicSize *= camMultiplier;
         }
 
     }
 
-    private float camMultiplayer;
+    private float camMultiplier;
 
     public void LateUpdate()
     {
@@ -174,7 +174,7 @@ public class CameraController : MonoBehaviour
     public void CameraFollowParametrChange(float cameraSize, Vector2 newDistanceFromPlayer, Vector2 newSmoothing, Vector2 newMargin, float speedOfZoom)
     {
 
-        StartCoroutine(CameraFollowParametrChangeIE(cameraSize * camMultiplayer, newDistanceFromPlayer, newSmoothing, newMargin, speedOfZoom));    //transition for properties of custom camera      
+        StartCoroutine(CameraFollowParametrChangeIE(cameraSize * camMultiplier, newDistanceFromPlayer, newSmoothing, newMargin, speedOfZoom));    //transition for properties of custom camera      
     }
 
     /// <summary>
@@ -184,7 +184,7 @@ public class CameraController : MonoBehaviour
     {
         _isFollowing = true;
 
-        StartCoroutine(CameraFollowParametrChangeIE(_afStartCameraSize * camMultiplayer, _afStartDistanceFromTarget, _afStartSmoothing, _afStartMargin, _speedOfChange));
+        StartCoroutine(CameraFollowParametrChangeIE(_afStartCameraSize * camMultiplier, _afStartDistanceFromTarget, _afStartSmoothing, _afStartMargin, _speedOfChange));
     }
 
 

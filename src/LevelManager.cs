@@ -627,20 +627,20 @@ public class LevelManager : MonoBehaviour
                                     DataManager.levels[levelIndex].isObjectiveDone[1] &&
                                     DataManager.levels[levelIndex].isObjectiveDone[2]);
 
-        bool[] isCompleteGame = new bool[3];
-        bool[] currentlyObjective = new bool[3];
+        bool[] done = new bool[3];
+        bool[] lastDoneStates = new bool[3];
         for (int i = 0; i < 3; i++)
         {
             Objective objective = currentLevel.objectives[i];
 
-            isCompleteGame[i] = false;
-            currentlyObjective[i] = false;
+            done[i] = false;
+            lastDoneStates[i] = false;
 
             if (objective != null)
             {
 
                 string result = string.Empty;
-                isCompleteGame[i] = objective.IsCompleted(ref result);
+                done[i] = objective.IsCompleted(ref result);
 
                 _levelFinishedUI.SetObjectiveText(i, objective.shortDescription);
                 _levelFinishedUI.SetObjectiveIcon(i, objective.icon);
@@ -655,17 +655,17 @@ public class LevelManager : MonoBehaviour
                 _levelFinishedUI.SetObjectiveText(i, "objective.description");
             }
 
-            if (isCompleteGame[i] && !DataManager.levels[levelIndex].isObjectiveDone[i])
+            if (done[i] && !DataManager.levels[levelIndex].isObjectiveDone[i])
             {
                 objectivesDone++;
             }
-            _levelFinishedUI.SetObjectiveCompletion(i, isCompleteGame[i] || DataManager.levels[GetLevelIndex(_currentChapter, _currentLevelIndex)].isObjectiveDone[i],
-                                                  isCompleteGame[i] && !DataManager.levels[GetLevelIndex(_currentChapter, _currentLevelIndex)].isObjectiveDone[i]);
+            _levelFinishedUI.SetObjectiveCompletion(i, done[i] || DataManager.levels[GetLevelIndex(_currentChapter, _currentLevelIndex)].isObjectiveDone[i],
+                                                  done[i] && !DataManager.levels[GetLevelIndex(_currentChapter, _currentLevelIndex)].isObjectiveDone[i]);
 
 
 
-            currentlyObjective[i] = DataManager.levels[GetLevelIndex(_currentChapter, _currentLevelIndex)].isObjectiveDone[i];
-            DataManager.levels[GetLevelIndex(_currentChapter, _currentLevelIndex)].isObjectiveDone[i] |= isCompleteGame[i];
+            lastDoneStates[i] = DataManager.levels[GetLevelIndex(_currentChapter, _currentLevelIndex)].isObjectiveDone[i];
+            DataManager.levels[GetLevelIndex(_currentChapter, _currentLevelIndex)].isObjectiveDone[i] |= done[i];
 
         }
 
@@ -681,7 +681,7 @@ public class LevelManager : MonoBehaviour
 
         //// send analytics
 
-        AnalyticsManager.Instance.OnLevelComplete(currentLevel.sceneName, _currentChapter, _currentLevelIndex, currentLevel.objectives, isCompleteGame, currentlyObjective);
+        AnalyticsManager.Instance.OnLevelComplete(currentLevel.sceneName, _currentChapter, _currentLevelIndex, currentLevel.objectives, done, lastDoneStates);
         if (_currentChapter == 0 && _currentLevelIndex < 6)
         {
             AnalyticsManager.Instance.TutorialFunelSteps(new[] { "step03", "step09", "step13", "step17", "step22", "step27" }[_currentLevelIndex]);

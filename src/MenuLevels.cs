@@ -40,9 +40,9 @@ public class MenuLevels : MonoBehaviour
         {
             // SmoothDamp uses a 0.3 s smooth time and a top speed of 10. Unscaled time keeps it
             // moving while timeScale is 0.
-            float tmp = Mathf.SmoothDamp(ButtonRectTransform.localScale.x, 1.5f, ref rate, 0.3f, 10f, Time.unscaledDeltaTime);
+            float scale = Mathf.SmoothDamp(ButtonRectTransform.localScale.x, 1.5f, ref rate, 0.3f, 10f, Time.unscaledDeltaTime);
 
-            ButtonRectTransform.localScale = new Vector3(tmp, tmp, tmp);
+            ButtonRectTransform.localScale = new Vector3(scale, scale, scale);
 
             diff = Mathf.Abs(ButtonRectTransform.localScale.x - 1.5f);
 

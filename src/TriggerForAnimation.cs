@@ -16,9 +16,9 @@ public class TriggerForAnimation : MonoBehaviour {
 
 
 			// Clear every parameter first so only the named bool is left true.
-			foreach(AnimatorControllerParameter i in AnimatorOfPlatformParent.parameters)
+			foreach(AnimatorControllerParameter parameter in AnimatorOfPlatformParent.parameters)
 			{
-				AnimatorOfPlatformParent.SetBool (i.name,false);
+				AnimatorOfPlatformParent.SetBool (parameter.name,false);
 			}
 			AnimatorOfPlatformParent.SetBool (AnimatorControllerParameter,true);
 			triggerEnters = false;
